@@ -86,6 +86,7 @@ public class IDAdsManager : MonoBehaviour
 		AdMobAndroidManager.interstitialPresentingScreenEvent += EvInterstitialPresentingScreen;
 		AdMobAndroidManager.interstitialLeavingApplicationEvent += EvInterstitialLeavingApplication;
 		AdMobAndroidManager.interstitialDismissingScreenEvent += EvInterstitialDismissingScreen;
+		SaveGame.EventBoughtCoins += DisableAds;
 	}
 	
 	private void OnDisable()
@@ -98,6 +99,7 @@ public class IDAdsManager : MonoBehaviour
 		AdMobAndroidManager.interstitialPresentingScreenEvent -= EvInterstitialPresentingScreen;
 		AdMobAndroidManager.interstitialLeavingApplicationEvent -= EvInterstitialLeavingApplication;
 		AdMobAndroidManager.interstitialDismissingScreenEvent -= EvInterstitialDismissingScreen;
+		SaveGame.EventBoughtCoins -= DisableAds;
 	}
 	
 	

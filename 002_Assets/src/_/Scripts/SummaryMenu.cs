@@ -329,7 +329,7 @@ SelectedLanguage
 LocalizationManager
 .
 ELanguageID
-.German ){
+.GERMAN ){
 					
 Vector3
  
@@ -368,7 +368,7 @@ SelectedLanguage
 LocalizationManager
 .
 ELanguageID
-.Russian ){
+.RUSSIAN ){
 					
 vExtTextFriendsHiScore
 .y += 0.25f;

@@ -292,7 +292,7 @@ public class Shop : MonoBehaviour {
 		return CrossbowUpgrades[no];
 	}
 
-	public int GetShopValues (string strValueName, int nDefaultValue)
+	public int GetShopValues (string strValueName, int nDefaultValue = 0)
 	{
 		return m_vShopValues[strValueName];
 	}

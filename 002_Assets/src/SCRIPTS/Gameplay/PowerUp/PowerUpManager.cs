@@ -68,6 +68,7 @@ public class PowerUpManager : MonoBehaviour {
 		ShopCtrl.EventItemBought				   		+= EvItemBought;
         BowmanTwin.EventEndShotingArrows                += EvTwinBrotherEndShoting;
 		ExtraBonus.EventExtraBonusCatched				+= EvExtraBonusCatched;
+		Arrow.EventCombo								+= EvCombo;
 
         for (int i = 0; i < m_nStatsTotalPowerupsUse.Length; ++i)
         {
@@ -84,6 +85,7 @@ public class PowerUpManager : MonoBehaviour {
 		ShopCtrl.EventItemBought				   		-= EvItemBought;
         BowmanTwin.EventEndShotingArrows                -= EvTwinBrotherEndShoting;
 		ExtraBonus.EventExtraBonusCatched				-= EvExtraBonusCatched;
+		Arrow.EventCombo								-= EvCombo;
 	}
 	
 	// Use this for initialization

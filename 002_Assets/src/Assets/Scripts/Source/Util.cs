@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public static class Util
+{
+	// True when the device's system version (major.minor) is at least fMinVersion.
+	public static bool IsMinOSVersion(float fMinVersion)
+	{
+		string[] strVersion = iPhoneSettings.systemVersion.Split('.');
+		float fVersion = 0f;
+		try
+		{
+			if (strVersion.Length > 0)
+				fVersion = int.Parse(strVersion[0]);
+			if (strVersion.Length > 1)
+				fVersion += int.Parse(strVersion[1]) * 0.1f;
+		}
+		catch
+		{
+			return false;
+		}
+		return fVersion >= fMinVersion;
+	}
+}
