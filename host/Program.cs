@@ -4,12 +4,14 @@ using System.Globalization;
 using UnityEngine;
 
 // The engine host's part: registers the scenes, loads "Loading", then reads typed commands, one a line,
-// from standard input (wait S, tap NAME, drag X1 Y1 X2 Y2, key K, pause, resume, alert N, show, quit)
-// and prints what they changed on screen. Debug.Log goes to standard error (the engine does it).
+// from standard input and prints what they changed on screen: wait S, tap NAME (an object's name or a
+// shown text) or tap X Y (screen pixels), drag X1 Y1 X2 Y2, key K, pause, resume, alert N, show, quit.
+// Debug.Log goes to standard error (the engine does it).
 static class Program
 {
 	static Dictionary<TextMesh, string> s_vShown = new Dictionary<TextMesh, string>();
-	static string s_strStates = "";
+	static List<string> s_vStates = new List<string>();
+	static string s_strToast, s_strURL;
 
 	static void Main()
 	{
@@ -65,6 +67,14 @@ static class Program
 
 	static void Tap(string strName)
 	{
+		string[] t = strName.Split(' ');
+		float x, y;
+		if (t.Length == 2 && float.TryParse(t[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+			&& float.TryParse(t[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+		{
+			TapAt(x, y);
+			return;
+		}
 		Transform coFound = null;
 		foreach (Transform coT in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
 		{
@@ -72,12 +82,20 @@ static class Program
 			Button coBtn = coT.GetComponent<Button>();
 			if (coFound == null || (coBtn != null && coBtn.Visible)) coFound = coT;
 		}
-		if (coFound == null) { Console.WriteLine("nothing named " + strName + " on screen"); return; }
+		if (coFound == null)
+			foreach (TextMesh coText in ShownTexts())
+				if (coText.text == strName) { coFound = coText.transform; break; }
+		if (coFound == null) { Console.WriteLine("nothing named or reading " + strName + " on screen"); return; }
 
 		Vector3 vScreen = CameraFor(coFound.position).WorldToScreenPoint(coFound.position);
-		EngineHost.SetMouse(vScreen.x, vScreen.y, true);
+		TapAt(vScreen.x, vScreen.y);
+	}
+
+	static void TapAt(float x, float y)
+	{
+		EngineHost.SetMouse(x, y, true);
 		EngineHost.Frame();
-		EngineHost.SetMouse(vScreen.x, vScreen.y, false);
+		EngineHost.SetMouse(x, y, false);
 		Frames(4);
 	}
 
@@ -105,7 +123,13 @@ static class Program
 		return vTexts;
 	}
 
-	static string Line(string s) { return s.Replace("\n", " / "); }
+	static string Screen(Vector3 vPos)
+	{
+		Vector3 v = CameraFor(vPos) != null ? CameraFor(vPos).WorldToScreenPoint(vPos) : Camera.main.WorldToScreenPoint(vPos);
+		return (int)v.x + " " + (int)v.y;
+	}
+
+	static string Line(string s) { return s.Replace("\n", " | "); }
 
 	static void Show()
 	{
@@ -114,13 +138,26 @@ static class Program
 		foreach (Button coBtn in UnityEngine.Object.FindObjectsOfType(typeof(Button)))
 		{
 			if (coBtn.Visible && CameraFor(coBtn.transform.position) != null)
-				Console.WriteLine("  [" + coBtn.name + "] button " + coBtn.ID);
+			{
+				string strIcons = "";
+				foreach (Transform coIcon in coBtn.transform)
+					if (coIcon.gameObject.activeInHierarchy && coIcon.renderer != null) strIcons += " (" + coIcon.name + ")";
+				Console.WriteLine("  [" + coBtn.name + "] button " + coBtn.ID + strIcons + " at " + Screen(coBtn.transform.position));
+			}
 		}
 		for (int i = 0; i < Bird.GetNumActiveBirds(); i++)
 		{
 			Bird coBird = Bird.GetActiveBird(i);
-			Vector3 v = Camera.main.WorldToScreenPoint(coBird.Position);
-			Console.WriteLine("  zombird " + coBird.name + " at " + (int)v.x + "," + (int)v.y + (coBird.IsKidnaper ? " carrying a pumpkid" : ""));
+			Console.WriteLine("  zombird " + coBird.name + " at " + Screen(coBird.Position) + (coBird.IsKidnaper ? " carrying a pumpkid" : ""));
+		}
+		if (PowerUpManager.singleton != null)
+			foreach (PowerUpSlot coSlot in PowerUpManager.singleton._Slots)
+				if (coSlot._Collider.gameObject.activeInHierarchy && coSlot._Collider.renderer.enabled)
+					Console.WriteLine("  power-up " + coSlot._Collider.name + " x" + coSlot.Num + (coSlot._FadeInOutGlow.Visible ? " (glowing)" : "") + " at " + Screen(coSlot._Collider.transform.position));
+		if (MusicManager.singleton != null)
+		{
+			AudioSource coMusic = MusicManager.singleton.audio;
+			Console.WriteLine("  music: " + (coMusic.isPlaying && AudioListener.volume > 0f ? coMusic.clip.name + " at volume " + coMusic.volume.ToString("0.00") : "silent"));
 		}
 		foreach (string strState in States()) Console.WriteLine("  " + strState);
 	}
@@ -129,15 +166,19 @@ static class Program
 	static List<string> States()
 	{
 		List<string> vStates = new List<string>();
+		vStates.Add("scene " + Application.loadedLevelName);
 		if (GameMenu.singleton != null && GameMenu.singleton.IsTutorialVisible && Tutorial.singleton.GetFrames() != null)
-			foreach (Transform coPage in Tutorial.singleton.GetFrames().GetComponentsInChildren<Transform>())
-				if (coPage.renderer != null) vStates.Add("tutorial page " + coPage.name + " (tap anywhere)");
+		{
+			Renderer[] vPages = Tutorial.singleton.GetFrames().GetComponentsInChildren<Renderer>();
+			if (vPages.Length > 0) vStates.Add("tutorial page " + vPages[vPages.Length - 1].name + " (tap anywhere)");
+		}
 		if (EtceteraAndroid.alertButtons != null)
 			vStates.Add("alert: " + EtceteraAndroid.alertTitle + " - " + EtceteraAndroid.alertMessage + " [" + string.Join(" | ", EtceteraAndroid.alertButtons) + "]");
 		return vStates;
 	}
 
-	// prints the texts that appeared or changed since the last command, and the native alert
+	// prints the texts that appeared or changed since the last command, the scene, tutorial page and native
+	// alert when they change, and a toast or an opened web address
 	static void PrintChanges()
 	{
 		Dictionary<TextMesh, string> vNow = new Dictionary<TextMesh, string>();
@@ -153,9 +194,17 @@ static class Program
 		foreach (TextMesh coText in s_vShown.Keys) if (!vNow.ContainsKey(coText)) nGone++;
 		s_vShown = vNow;
 
-		string strStates = string.Join("; ", States());
-		if (strStates.Length > 0 && strStates != s_strStates) vOut.Add(strStates);
-		s_strStates = strStates;
+		List<string> vStates = States();
+		foreach (string strState in vStates)
+			if (!s_vStates.Contains(strState)) vOut.Add(strState);
+		foreach (string strState in s_vStates)
+		{
+			string strKind = strState.Split(' ', ':')[0];
+			if (!vStates.Exists(x => x.StartsWith(strKind))) vOut.Add(strKind + " closed");
+		}
+		s_vStates = vStates;
+		if (EtceteraAndroid.lastToast != s_strToast) vOut.Add("toast: " + (s_strToast = EtceteraAndroid.lastToast));
+		if (EngineHost.OpenedURL != s_strURL) vOut.Add("opened " + (s_strURL = EngineHost.OpenedURL));
 
 		Console.WriteLine(vOut.Count == 0 && nGone == 0 ? "(no change)" :
 			string.Join("; ", vOut) + (nGone > 0 ? (vOut.Count > 0 ? "; " : "") + nGone + " text(s) gone" : ""));

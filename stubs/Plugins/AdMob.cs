@@ -1,5 +1,6 @@
 // Stand-in for the AdMob Android plugin (AdMobAndroid, AdMobAndroidManager): an interstitial request is
-// always filled at once; showing one only counts it. Nothing is fetched.
+// always filled at once; showing one counts it and, as the device does when the ad covers the game, pauses
+// the application (OnApplicationPause(true)); the host's `resume` is the player closing it. Nothing is fetched.
 using System;
 
 public static class AdMobAndroid
@@ -27,6 +28,7 @@ public static class AdMobAndroid
 		interstitialReady = false;
 		interstitialsShown++;
 		AdMobAndroidManager.InterstitialPresenting();
+		UnityEngine.EngineHost.SendPause(true);
 	}
 }
 

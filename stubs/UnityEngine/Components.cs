@@ -123,7 +123,7 @@ namespace UnityEngine
 			if (!own) mats = Array.ConvertAll(mats, m => m == null ? null : new Material(m) { name = m.name + " (Instance)" });
 			own = true;
 		}
-		internal override void AfterCopy(Component source) { if (own) { own = false; Own(); } }
+		internal override void AfterCopy(Component source) { if (own) mats = Array.ConvertAll(mats, m => m == null ? null : new Material(m)); }
 
 		public Material sharedMaterial
 		{

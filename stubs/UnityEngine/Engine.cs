@@ -32,7 +32,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in Engine.objects.ToArray()) if (go.transform.parent == null) Engine.Kill(go);
-			Engine.objects.Clear(); Engine.doomed.Clear(); Engine.pendingLoad = null; Physics.touching.Clear();
+			Engine.objects.Clear(); Engine.doomed.Clear(); Engine.pendingLoad = null; Engine.pendingOp = null; Engine.inFrame = false; Physics.touching.Clear();
 			Time.time = 0f; Time.realtime = 0f; Time.frameCount = 0; Time.timeScale = 1f; Time.levelStart = 0f;
 			Input.held = Input.btn = Input.prev = false; Input.pending.Clear(); Input.keys.Clear();
 			PlayerPrefs.d = null; InternetReachable = true; OpenedURL = null; Errors.Clear();

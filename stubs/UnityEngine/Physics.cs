@@ -42,7 +42,6 @@ namespace UnityEngine
 			hitInfo.point = ray.GetPoint(d); hitInfo.distance = d; hitInfo.collider = this; hitInfo.normal = -ray.direction;
 			return true;
 		}
-		public Vector3 ClosestPointOnBounds(Vector3 p) { Bounds b = bounds; return Vector3.Max(b.min, Vector3.Min(b.max, p)); }
 	}
 
 	public class BoxCollider : Collider
@@ -138,18 +137,14 @@ namespace UnityEngine
 			return hits.ToArray();
 		}
 
-		static bool Overlap(Collider a, Collider b)
+		// A sphere's bounds hold its centre and radius.
+		static bool Overlap(Collider a, Bounds ba, Collider b, Bounds bb)
 		{
-			SphereCollider sa = a as SphereCollider, sb = b as SphereCollider;
-			if (sa != null && sb != null) return (sa.C - sb.C).sqrMagnitude <= (sa.R + sb.R) * (sa.R + sb.R);
-			if (sa != null || sb != null)
-			{
-				SphereCollider s = sa ?? sb;
-				Collider o = sa != null ? b : a;
-				Vector3 p = o.ClosestPointOnBounds(s.C);
-				return (p - s.C).sqrMagnitude <= s.R * s.R;
-			}
-			return a.bounds.Intersects(b.bounds);
+			if (a is SphereCollider && b is SphereCollider) return (ba.center - bb.center).magnitude <= ba.extents.x + bb.extents.x;
+			if (b is SphereCollider) return Overlap(b, bb, a, ba);
+			if (!(a is SphereCollider)) return ba.Intersects(bb);
+			Vector3 p = Vector3.Max(bb.min, Vector3.Min(bb.max, ba.center));
+			return (p - ba.center).magnitude <= ba.extents.x;
 		}
 
 		// OnTriggerEnter on both sides for pairs (one a trigger or with a Rigidbody) that start to overlap.
@@ -159,12 +154,13 @@ namespace UnityEngine
 			HashSet<long> now = new HashSet<long>();
 			List<Collider[]> entered = new List<Collider[]>();
 			Rigidbody[] rb = l.ConvertAll(c => c.attachedRigidbody).ToArray();
+			Bounds[] bs = l.ConvertAll(c => c.bounds).ToArray();
 			for (int i = 0; i < l.Count; i++)
 				for (int j = i + 1; j < l.Count; j++)
 				{
 					Collider a = l[i], b = l[j];
 					if (a.gameObject == b.gameObject || rb[i] != null && rb[i] == rb[j]) continue;
-					if (!(a.isTrigger || b.isTrigger || rb[i] != null || rb[j] != null) || !Overlap(a, b)) continue;
+					if (!(a.isTrigger || b.isTrigger || rb[i] != null || rb[j] != null) || !Overlap(a, bs[i], b, bs[j])) continue;
 					long key = (long)Math.Min(a.id, b.id) << 32 | (uint)Math.Max(a.id, b.id);
 					now.Add(key);
 					if (!touching.Contains(key)) entered.Add(new[] { a, b });

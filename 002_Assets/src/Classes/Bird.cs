@@ -170,6 +170,7 @@ public class Bird : MonoBehaviour
         GameMenu.EventBtnNewGamePressed -= Disable;
         GameMenu.EventBtnMainMenuPressed -= Disable;
         PowerUpManager.EventKillAllBirds -= EvSuddenDeath;
+        s_vActiveBirds.Remove(this);
     }
 
     void Update()

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using EID = Button.EButtonID;
 using PT = PowerUpManager.EPowerupType;
@@ -85,6 +84,7 @@ public static class SceneBirdGame
 
 		MusicManager coMusic = Comp<MusicManager>("MusicManager");
 		coMusic.audio.playOnAwake = false;
+		coMusic.audio.loop = true;
 		coMusic.audio.clip = coMusic._MainMenuSong = Scenes.Clip("Music/menu_song");
 		coMusic._FadeInOutCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 		coMusic._GameAmbient = Scenes.Clip("Music/game_ambient");
@@ -413,8 +413,9 @@ public static class SceneBirdGame
 		coCtrl._Nazwy = Loc(Scenes.Text("Name", go.transform, -4f, 0.8f, "", 0.8f, 12f));
 		coCtrl._Opis = Loc(Scenes.Text("Description", go.transform, -4f, -0.7f, "", 0.5f, 14f));
 		coCtrl._Cena = Loc(Scenes.Text("Price", go.transform, 8f, 0f, "", 0.8f, 4f));
-		coCtrl.BuyButton = Scenes.Quad("Buy", go.transform, 12.5f, 0f, "Shop/buy").gameObject;
-		Scenes.Box<BoxCollider>(coCtrl.BuyButton, 4f, 3f);
+		Scenes.Quad("BuyIcon", go.transform, 12.5f, 0f, "Shop/buy");
+		coCtrl.BuyButton = Scenes.Obj("Buy", go.transform, 0f, 0f);	// a tap on the item buys it
+		Scenes.Box<BoxCollider>(coCtrl.BuyButton, 30f, 3.6f);
 		coCtrl._MaterialFontRed = Scenes.Mat("Fonts/font_red");
 		coCtrl._MaterialFontNoCash = Scenes.Mat("Fonts/font_no_cash");
 		if (bPowerup)
@@ -512,7 +513,6 @@ public static class SceneBirdGame
 	{
 		GameMenu coMenu = Comp<GameMenu>("GameMenu");
 		coMenu.GuiCamera = s_COGuiCamera;
-		coMenu._TwitterTextID = "STZ_SYS_006";
 		s_COSfxButton = Scenes.Sfx("SfxButton", coMenu);
 
 		// the main menu

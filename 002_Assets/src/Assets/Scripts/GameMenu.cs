@@ -40,7 +40,6 @@ public class GameMenu : MonoBehaviour
     public TextMesh _TextObjectiveDone;
 
     public string _WebPageURL = "http://www.example.com/zombirds";
-    public string _TwitterURL = "http://twitter.com/zombirds";
     public string _FaceBookURL = "http://www.facebook.com/zombirds";
     public string _MoreGamesURL = "http://www.example.com/games";
     public string _TwitterTextID = "STZ_M_030";
@@ -158,6 +157,7 @@ public class GameMenu : MonoBehaviour
                 break;
             case Button.EButtonID.ExitSummary:
                 HideGroup(_Summary.gameObject);
+                TheGame.singleton.isObjectivesdDone();
                 Raise(EventBtnExitSummaryPressed);
                 break;
             case Button.EButtonID.SWITCH_SOUND:
@@ -169,14 +169,12 @@ public class GameMenu : MonoBehaviour
             case Button.EButtonID.GOOGLE_PLUS:
                 TGameCenterWrapper.LoginToGameCenter();
                 break;
+            case Button.EButtonID.Twitter:
             case Button.EButtonID.Twitter_Summary:
                 GCZombirds.LaunchTwitter(string.Format(LocalizationManager.singleton.GetText(_TwitterTextID), SaveGame.HighScore));
                 break;
             case Button.EButtonID.WebPage:
                 Application.OpenURL(_WebPageURL);
-                break;
-            case Button.EButtonID.Twitter:
-                Application.OpenURL(_TwitterURL);
                 break;
             case Button.EButtonID.FaceBook:
                 Application.OpenURL(_FaceBookURL);

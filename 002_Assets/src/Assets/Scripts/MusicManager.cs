@@ -90,6 +90,7 @@ public class MusicManager : MonoBehaviour
 		GameMenu.EventBtnPlayPressed += EvBtnPlayPressed;
 		GameMenu.EventBtnMainMenuPressed += EvBtnMainMenuPressed;
 		GameMenu.EventBtnExitSummaryPressed += EvBtnMainMenuPressed;
+		GameMenu.EventBtnExitObjectivePressed += EvBtnExitObjectivePressed;
 		GameMenu.EventBtnSwitchSoundPressed += EventBtnSwitchSoundPressed;
 		GameMenu.EventBtnNewGamePressed += EvBtnNewGamePressed;
 		GameMenu.EventBtnPausePressed += EvBtnPausePressed;
@@ -103,6 +104,7 @@ public class MusicManager : MonoBehaviour
 		GameMenu.EventBtnPlayPressed -= EvBtnPlayPressed;
 		GameMenu.EventBtnMainMenuPressed -= EvBtnMainMenuPressed;
 		GameMenu.EventBtnExitSummaryPressed -= EvBtnMainMenuPressed;
+		GameMenu.EventBtnExitObjectivePressed -= EvBtnExitObjectivePressed;
 		GameMenu.EventBtnSwitchSoundPressed -= EventBtnSwitchSoundPressed;
 		GameMenu.EventBtnNewGamePressed -= EvBtnNewGamePressed;
 		GameMenu.EventBtnPausePressed -= EvBtnPausePressed;

@@ -1,0 +1,45 @@
+using UnityEngine;
+using Xunit;
+
+// Jobs 1 to 3: the start, a round, a shot.
+public class PlayTests
+{
+	[Fact]
+	public void StartLoadsTheGameSceneShowsTheMenuAndFadesTheMusicIn()
+	{
+		Game.Start();
+		Assert.True(Game.IsButtonShown("Play"));
+		float fVolume = MusicManager.singleton.audio.volume;
+		Game.Run(2f);
+		Assert.True(MusicManager.singleton.audio.volume > fVolume);
+	}
+
+	[Fact]
+	public void PlaySlidesToTheGameThroughTheTutorialAndSpawnsBirdsWithTheObjectiveShown()
+	{
+		Game.Start();
+		float fMenuX = Camera.main.transform.position.x;
+		Game.Play();
+		Assert.NotEqual(fMenuX, Camera.main.transform.position.x);
+		Game.Run(5f);
+		Assert.True(Bird.GetNumActiveBirds() > 0);
+		Assert.Equal(TheGame.singleton.Objectives[0].GetTextObjective(), TheGame.singleton._TextObjectiveToDo.text);
+	}
+
+	[Fact]
+	public void ADragShootsAnArrowThatKillsABirdForPointsAndGivesTheArrowBack()
+	{
+		Game.Start();
+		Game.Play();
+		int nArrows = TheGame.singleton.ArrowsNo;
+		Game.Drag(300, 200, 200, 100);
+		Assert.Equal(nArrows - 1, TheGame.singleton.ArrowsNo);
+		Assert.Equal((nArrows - 1).ToString(), GameMenu.singleton._TextArrows.text);
+
+		Arrow coArrow = Arrow.GetActiveArrow(0);
+		Bird coBird = Game.BirdInFrontOf(coArrow);
+		Game.Run(0.2f);
+		Assert.Equal(coBird.Punkty * 1 * 1 * TheGame.singleton.GetCombo(), TheGame.singleton.Score);
+		Assert.Equal(nArrows, TheGame.singleton.ArrowsNo);
+	}
+}
