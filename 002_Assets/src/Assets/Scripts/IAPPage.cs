@@ -1,8 +1,8 @@
 using System;
 using UnityEngine;
 
-// The buy-coins page: a tapped pack is bought through the store; a paid purchase adds its coins.
-public class IAPPage : MenuPage {
+// The buy-coins page (opens and closes as the credits page does): a tapped pack is bought through the store; a paid purchase adds its coins.
+public class IAPPage : CreditsPage {
 
 	[Serializable]
 	public class CoinsPack
@@ -24,44 +24,6 @@ public class IAPPage : MenuPage {
 	void OnDisable ()
 	{
 		GoogleIABManager.purchaseSucceededEvent -= EvPurchaseSucceeded;
-	}
-
-	void OpenShop ()
-	{
-		_MenuRoot.SetActive(true);
-		_MenuRoot.transform.localPosition = m_vOrgPos - Vector3.up * 30;
-		m_vPosTarget = _MenuRoot.transform.localPosition;
-		_Chains.SetActive(false);
-		m_vChainsMaterialOffset = Vector2.zero;
-		m_COBackChainMaterial.mainTextureOffset = m_vChainsMaterialOffset;
-		Invoke("_Activate", 0.7f);
-	}
-
-	void _Activate ()
-	{
-		m_vPosTarget = m_vOrgPos;
-		Invoke("ShowBottomChains", 0.9f);
-	}
-
-	void ShowBottomChains ()
-	{
-		m_bActivated = true;
-		_Chains.SetActive(true);
-	}
-
-	void CloseShop ()
-	{
-		_Chains.SetActive(false);
-		CancelInvoke("ShowBottomChains");
-		m_vPosTarget = m_vOrgPos - Vector3.up * (30 + PercentDelta * 10);
-		m_fSpeed = 0;
-		Invoke("_CloseShop", 0.5f);
-		m_bActivated = false;
-	}
-
-	void _CloseShop ()
-	{
-		_MenuRoot.SetActive(false);
 	}
 
 	protected override void EvMouseBtnUp ()
