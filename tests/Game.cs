@@ -23,7 +23,12 @@ public static class Game
 		Assert.Equal(Scenes.GAME, Application.loadedLevelName);
 	}
 
-	public static void Run(float fSeconds) { EngineHost.Run(fSeconds); }
+	// frames for that long; an exception or error the game logs in them fails the test
+	public static void Run(float fSeconds)
+	{
+		EngineHost.Run(fSeconds);
+		Assert.Equal("", string.Join("\n", EngineHost.Errors));
+	}
 
 	// the camera that shows a point
 	static Camera CameraFor(Vector3 vPos)

@@ -314,6 +314,7 @@ public class Bird : MonoBehaviour
         }
 
         Kill();
+        bool bBurn = TheGame.singleton.IsFuryMode; // before this kill starts fury: a bird the arrow carries does not burn
         if (CanStuckInArrow)
         {
             COArrowParent = coArrow;
@@ -322,7 +323,7 @@ public class Bird : MonoBehaviour
         FxManager.singleton.EvBirdKilledByArrow(this, coArrow);
         RaiseKilledByArrow(coArrow);
         RaiseKilled();
-        EvDeath(TheGame.singleton.IsFuryMode, Vector3.zero);
+        EvDeath(bBurn, Vector3.zero);
     }
 
     void Kill()

@@ -215,7 +215,7 @@ public static class SceneBirdGame
 		coArrow._TrailDamping = Scenes.Quad("Trail", goArrow.transform, 0f, -2f, "Arrows/trail").gameObject.AddComponent<TrailDamping>();
 		coArrow._PrefabStuckArrow = Prefab(Scenes.Quad("StuckArrow", null, 0f, 0f, "Arrows/arrow_stuck"));
 		coArrow._GroundLevel = GROUND_Y;
-		Kontener coArrows = Pool("Arrows", Prefab(coArrow), 10, 40);
+		Kontener coArrows = Pool("Arrows", Prefab(coArrow), 40, 40);	// all made up front: a copy made in a round is put away by its own Start
 		coBowman.Strzaly = coTwin.Strzaly = coArrows;
 
 		Pumpkid coKid = Scenes.Quad("Pumpkid", null, 0f, 0f, "Pumpkids/pumpkid").gameObject.AddComponent<Pumpkid>();
@@ -224,7 +224,7 @@ public static class SceneBirdGame
 		coKid._ClipsKidnaped = new AudioClip[] { Scenes.Clip("Sfx/PumpkidKidnaped1"), Scenes.Clip("Sfx/PumpkidKidnaped2") };
 		coKid._ClipsReleased = new AudioClip[] { Scenes.Clip("Sfx/PumpkidReleased1"), Scenes.Clip("Sfx/PumpkidReleased2") };
 		coKid._GroundPosY = GROUND_Y + 1f;
-		Kontener coPumpkids = Pool("Pumpkids", Prefab(coKid), 3, 6);
+		Kontener coPumpkids = Pool("Pumpkids", Prefab(coKid), 6, 6);
 
 		ParticleEmitter coFxExplosion = Scenes.Emitter("FxExplosion", null, 0f, 0f);
 		Kontener[] vBirds = new Kontener[8];

@@ -212,6 +212,7 @@ public class GameMenu : MonoBehaviour
                 break;
             case Button.EButtonID.BACK_FROM_SWITCH_LANGUAGE:
                 HideGroup(_PageSwitchLanguage.gameObject);
+                PlayerPrefs.SetInt("ShowCountingSummary", 0);
                 ShowGroup(m_goMenu);
                 break;
             case Button.EButtonID.DEBUG_ADD_MONEY:
@@ -239,6 +240,7 @@ public class GameMenu : MonoBehaviour
     {
         HideGroup(coPage.gameObject);
         coPage.SendMessage("CloseShop");
+        PlayerPrefs.SetInt("ShowCountingSummary", 0);   // back to the summary: shown whole, not counted again
         ShowGroup(m_goMenu);
     }
 
@@ -267,6 +269,7 @@ public class GameMenu : MonoBehaviour
     void EvGameOver()
     {
         HideGroup(_GameHud);
+        PlayerPrefs.SetInt("ShowCountingSummary", 1);   // the round's summary counts up
         if (TheGame.singleton.ObjectiveDone)
             ShowGroup(_ObjectiveDone);
         else

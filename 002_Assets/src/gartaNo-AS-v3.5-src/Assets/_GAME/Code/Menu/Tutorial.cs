@@ -117,6 +117,7 @@ public class Tutorial : MonoBehaviour
 	
 	void OnDestroy()
 	{
+		TheGame.EventCameraReachedLeft 	-= EvCameraReachedLeft;
 		GameMenu.EventBtnPlayPressed 		-= Reset;
 		GameMenu.EventBtnNewGamePressed 	-= Reset;
 		
