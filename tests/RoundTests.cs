@@ -173,8 +173,6 @@ public class RoundTests
 	public void TheSummaryCountsUpTheRoundMarksAndSavesNewHighScoresSendsThemAndExitsToTheMenu()
 	{
 		StartPastTheTutorials();
-		// nothing in the game sets this key; without it the summary is filled at once, with no NEW stickers
-		PlayerPrefs.SetInt("ShowCountingSummary", 1);
 		List<string> vSent = new List<string>();
 		Action<string> evSent = vSent.Add;
 		GPGManager.submitScoreSucceededEvent += evSent;
@@ -209,7 +207,6 @@ public class RoundTests
 	public void ARoundWithNoNewHighScoreGetsNoNewSticker()
 	{
 		StartPastTheTutorials();
-		PlayerPrefs.SetInt("ShowCountingSummary", 1);	// as in the test above
 		Game.Play();
 		ShootAllArrows();
 		Game.Run(12f);

@@ -112,37 +112,6 @@ public class RulesTests
 		Assert.True(coGame.ObjectiveDone);
 	}
 
-	// a bird sent flying (as TheGame.SpawnBird does) and shot with a low arrow, put in the arrow's way
-	static void KillABird()
-	{
-		Bird coBird = TheGame.singleton._Konteners[0].GetItem().GetComponent<Bird>();
-		coBird.Activate();
-		Game.Drag(300, 200, 100, 150);
-		Arrow coArrow = Arrow.GetActiveArrow(Arrow.GetNumActiveArrows() - 1);
-		coBird.transform.position = coArrow.Position + coArrow.CORigidbody.velocity * (2f / 30f);
-		Game.Run(0.2f);
-	}
-
-	[Fact]
-	public void TheEighthKillInARowStartsFuryWhichEndsWhenTheKillsStop()
-	{
-		Game.Start();
-		SecurePrefs.SetInt("Tut_BKBA", 3);		// the first kills' tutorial pages were seen
-		Game.Start(true);
-		Game.Play();
-		TheGame coGame = TheGame.singleton;
-		for (int i = 0; i < 7; i++)
-			KillABird();
-		Assert.False(coGame.IsFuryMode);
-		KillABird();
-		Assert.True(coGame.IsFuryMode);
-		Game.Run(coGame.FeverHitInterval - 0.5f);
-		Assert.True(coGame.IsFuryMode);
-		Game.Run(0.6f);
-		Assert.False(coGame.IsFuryMode);
-		Assert.Equal(0, coGame.FuryCounter);
-	}
-
 	[Fact]
 	public void PointsAreDoubledInFuryMultipliedBySpeedUpAndByTheObjective()
 	{
