@@ -42,4 +42,33 @@ public class PlayTests
 		Assert.Equal(coBird.Punkty * 1 * 1 * TheGame.singleton.GetCombo(), TheGame.singleton.Score);
 		Assert.Equal(nArrows, TheGame.singleton.ArrowsNo);
 	}
+
+	// a first kill's page waits half a second: a kidnapper reaching the edge then, or a pause, must not freeze the game
+	[Fact]
+	public void AFirstKillsDelayedPageFreezesNeitherTheRoundOnAKidnapNorThePauseMenu()
+	{
+		Game.Start();
+		Game.Play();
+		Bird coKidnapper = RoundTests.Kidnapper();
+		RoundTests.Shoot(RoundTests.Spawn(TheGame.singleton._Konteners[0]));
+		coKidnapper.transform.position = new Vector3(0f, coKidnapper.Position.y, coKidnapper.Position.z);
+		Game.Run(1f);
+		for (int i = 0; i < 5 && GameMenu.singleton.IsTutorialVisible; i++)
+		{
+			Game.Tap("Tutorial");
+			Game.Run(1f);
+		}
+		Assert.True(TheGame.singleton.m_bGameMode);
+		Assert.Equal(1f, Time.timeScale);
+
+		Game.Start();
+		Game.Play();
+		RoundTests.Shoot(RoundTests.Spawn(TheGame.singleton._Konteners[0]));
+		Game.Tap("Pause");
+		Game.Run(1f);
+		Game.Tap("Resume");
+		Game.Run(1f);
+		Assert.True(TheGame.singleton.m_bGameMode);
+		Assert.Equal(1f, Time.timeScale);
+	}
 }

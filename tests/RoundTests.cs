@@ -45,7 +45,7 @@ public class RoundTests
 	}
 
 	// the first bird of the waves that flies off with a pumpkid
-	static Bird Kidnapper()
+	internal static Bird Kidnapper()
 	{
 		Bird coFound = null;
 		RunUntil(() =>

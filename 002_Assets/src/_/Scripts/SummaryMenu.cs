@@ -487,12 +487,6 @@ DontRequireReceiver
  );
 		}
 		
-_Twitter
-.
-BroadcastMessage
-( "Hide", SendMessageOptions.
-DontRequireReceiver
- );
 		if( 
 m_eState
  != 
@@ -502,6 +496,12 @@ EState
 FillWholeSummaryScreen
 ();
 		}
+_Twitter
+.
+BroadcastMessage
+( "Hide", SendMessageOptions.
+DontRequireReceiver
+ );
 	}
 	
 	protected void 

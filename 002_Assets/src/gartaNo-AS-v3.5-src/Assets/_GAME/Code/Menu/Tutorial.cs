@@ -149,7 +149,7 @@ public class Tutorial : MonoBehaviour
 	{
 		if (m_fTimerLockInput > 0f) m_fTimerLockInput -= 0.033f;
 		
-		if (m_eType != EType.EVENT_PUMPKID_KIDNAPED && m_vBirdsTheKidnapers.Count > 0)
+		if (m_eType != EType.EVENT_PUMPKID_KIDNAPED && m_vBirdsTheKidnapers.Count > 0 && !m_bWatingForIvoke)
 			UpdateBirdKidnaper();
 		
 		if (GameMenu.singleton.IsTutorialVisible && !m_bWatingForIvoke && (m_fTimerLockInput <= 0f))
@@ -525,7 +525,7 @@ public class Tutorial : MonoBehaviour
 	{
 		m_bWatingForIvoke		= false;
 		ShowTutorial( m_eInvokeType );
-		Time.timeScale 			= 0;
+		if (GameMenu.singleton.IsTutorialVisible) Time.timeScale 			= 0;
 	}
 	
 	private void EventShotArrows (int nNumArrows)
