@@ -256,7 +256,7 @@ public static class SceneBirdGame
 		coCoins.Drgania = AnimationCurve.Linear(0f, 1f, 1f, 0f);
 
 		// the menu's secrets
-		Scenes.Box<BoxCollider>(Scenes.Quad("IntroKids", null, MENU_X + 12f, GROUND_Y + 3f, "Menu/intro_kids").gameObject, 6f, 4f).gameObject.AddComponent<IntroKids>();
+		Scenes.Box<BoxCollider>(Scenes.Quad("IntroKids", null, MENU_X, GROUND_Y + 3f, "Menu/intro_kids").gameObject, 6f, 4f).gameObject.AddComponent<IntroKids>();
 		Scenes.Box<SphereCollider>(Scenes.Quad("TheMoon", null, MENU_X + 20f, 14f, "Menu/moon").gameObject, 3f, 0f).gameObject.AddComponent<TheMoon>();
 
 		// the power-ups
@@ -389,7 +389,7 @@ public static class SceneBirdGame
 	static T Page<T>(string strName, Component coParent, string strTitleID, EID eExit, float fRootY) where T : MenuPage
 	{
 		GameObject go = Scenes.Obj(strName, coParent, 0f, 0f, 1f);
-		Scenes.Box<BoxCollider>(go, 32f, 20f);
+		Scenes.Box<BoxCollider>(go, 32f, 17f).center = new Vector3(0f, -1.5f, 0f);	// below the header
 		T coPage = go.AddComponent<T>();
 		coPage._GUICamera = s_COGuiCamera;
 		MenuAnim coHeader = Group(strName + "Header", go.transform);
