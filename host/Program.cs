@@ -5,7 +5,8 @@ using UnityEngine;
 
 // The engine host's part: registers the scenes, loads "Loading", then reads typed commands, one a line,
 // from standard input and prints what they changed on screen: wait S, tap NAME (an object's name or a
-// shown text) or tap X Y (screen pixels), drag X1 Y1 X2 Y2, key K, pause, resume, alert N, show, quit.
+// shown text) or tap X Y (screen pixels), drag X1 Y1 X2 Y2, key K, pause, resume, alert N, net on|off (the
+// device's network), cloud KEY VALUE (another device saved VALUE under KEY in the cloud copy), show, quit.
 // Debug.Log goes to standard error (the engine does it).
 static class Program
 {
@@ -35,6 +36,11 @@ static class Program
 			case "resume": EngineHost.SendPause(false); Frames(1); break;
 			case "alert":
 				if (!EtceteraAndroid.PressAlertButton(int.Parse(t[1]))) Console.WriteLine("no such alert button");
+				Frames(1);
+				break;
+			case "net": EngineHost.InternetReachable = t[1] == "on"; break;
+			case "cloud":
+				iCloudPrefsWrapper.SimulateChangeElsewhere(TemplateValsanix.PlayerPrefsWrapper.Encrypt(t[1]), TemplateValsanix.PlayerPrefsWrapper.Encrypt(t[2]));
 				Frames(1);
 				break;
 			case "show": Show(); continue;

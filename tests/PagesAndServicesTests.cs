@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using Xunit;
 using static TemplateValsanix.PlayerPrefsWrapper;
 
@@ -111,7 +112,7 @@ public class PagesAndServicesTests
 	}
 
 	[Fact]
-	public void TweetingANewHighScoreGivesCoinsOnceAndWithoutInternetAnAlertSaysSo()
+	public void TweetingANewHighScoreGivesCoinsOnceAlsoFromTheMenuAndWithoutInternetAnAlertSaysSo()
 	{
 		Game.Start();
 		Game.Play();
@@ -119,6 +120,12 @@ public class PagesAndServicesTests
 		Game.Run(6f);							// the summary counts up, then offers the tweet
 		int nCoins = SaveGame.Coins, nTweets = StatisticsManager.singleton.TotalTweeted;
 		Assert.True(Game.IsButtonShown("Twitter_Summary"));
+		EngineHost.InternetReachable = false;
+		Game.Tap("Twitter_Summary");
+		Assert.Equal(LocalizationManager.singleton.GetText("STZ_SYS_001"), EtceteraAndroid.alertTitle);
+		Assert.Equal(LocalizationManager.singleton.GetText("STZ_SYS_002"), EtceteraAndroid.alertMessage);
+		Assert.True(EtceteraAndroid.PressAlertButton(0));
+		EngineHost.InternetReachable = true;
 		Game.Tap("Twitter_Summary");
 		Assert.Equal(string.Format(LocalizationManager.singleton.GetText("STZ_M_030"), SaveGame.HighScore), EtceteraAndroid.alertMessage);
 		Assert.True(EtceteraAndroid.PressAlertButton(0));
@@ -134,23 +141,30 @@ public class PagesAndServicesTests
 		Game.Run(4f);
 		Assert.False(Game.IsButtonShown("Twitter_Summary"));
 
-		Game.Tap("ExitSummary");
-		Game.Run(4f);
-		EngineHost.InternetReachable = false;
+		// the main menu's Twitter pays once per high score too, also after a restart
+		Game.Start(true);
 		Game.Tap("Twitter");
-		Assert.Equal(LocalizationManager.singleton.GetText("STZ_SYS_001"), EtceteraAndroid.alertTitle);
-		Assert.Equal(LocalizationManager.singleton.GetText("STZ_SYS_002"), EtceteraAndroid.alertMessage);
+		Assert.Null(EtceteraAndroid.alertButtons);
 	}
 
 	[Fact]
-	public void ScoreSignsInAndShowsTheLeaderboardsAndTheSummaryShowsTheFriendToBeatAndTheRank()
+	public void ScoreSignsInSendsTheScoresCachedBeforeARestartShowsTheLeaderboardsAndTheSummaryShowsTheFriendToBeatAndTheRank()
 	{
 		Game.Start();
 		TGameCenterWrapper.SignOut();			// the sign-in is kept across starts
+		Game.Play();
+		ShootABirdAndEndTheRound();				// signed out: the scores are cached, and saved when the app pauses
+		EngineHost.SendPause(true);
+		Game.Start(true);
+		List<string> vSent = new List<string>();
+		System.Action<string> evSent = vSent.Add;
+		GPGManager.submitScoreSucceededEvent += evSent;
 		PlayGameServices.shownLeaderboard = null;
 		Game.Tap("Score");
+		GPGManager.submitScoreSucceededEvent -= evSent;
 		Assert.True(TGameCenterWrapper.IsGameCenterReady());
 		Assert.Equal("", PlayGameServices.shownLeaderboard);
+		Assert.Contains("LEADERBOARD_ID_SCORES", vSent);
 
 		Game.Play();
 		ShootABirdAndEndTheRound();

@@ -51,9 +51,9 @@ public static class SceneBirdGame
 	{
 		Comp<SaveGame>("SaveGame");
 		Comp<StatisticsManager>("StatisticsManager");
+		Comp<TGameCenterWrapper>("TGameCenterWrapper");	// before GCZombirds, which clears the cached scores' count they share
 		Comp<GCZombirds>("GCZombirds");
 		Comp<IDAdsManager>("IDAdsManager");
-		Comp<TGameCenterWrapper>("TGameCenterWrapper");
 		Comp<IDiCloudEventListener>("IDiCloudEventListener");
 
 		LocalizationManager coLoc = Comp<LocalizationManager>("LocalizationManager");

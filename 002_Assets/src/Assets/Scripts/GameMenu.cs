@@ -171,7 +171,8 @@ public class GameMenu : MonoBehaviour
                 break;
             case Button.EButtonID.Twitter:
             case Button.EButtonID.Twitter_Summary:
-                GCZombirds.LaunchTwitter(string.Format(LocalizationManager.singleton.GetText(_TwitterTextID), SaveGame.HighScore));
+                if (SecurePrefs.GetInt("TwitterHiscore", -1) < SaveGame.HighScore) // once per high score, as the summary offers it
+                    GCZombirds.LaunchTwitter(string.Format(LocalizationManager.singleton.GetText(_TwitterTextID), SaveGame.HighScore));
                 break;
             case Button.EButtonID.WebPage:
                 Application.OpenURL(_WebPageURL);
