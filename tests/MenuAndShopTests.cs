@@ -158,6 +158,7 @@ public class MenuAndShopTests
 		Game.Start();
 		OpenShop();
 		BuyInShop("Shop_Arrows");
+		Assert.True(Shop.singleton._SfxCantBuyUpgrade.isPlaying);	// the purchase was tried, and refused
 		Assert.Equal(0, SaveGame.Coins);
 		Assert.Equal(0, Shop.singleton.GetShopValues("Shop_Arrows"));
 	}

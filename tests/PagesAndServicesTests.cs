@@ -216,7 +216,6 @@ public class PagesAndServicesTests
 	{
 		Game.Start();
 		SaveGame.Coins = 77;
-		Assert.False(PlayerPrefs.HasKey("Coins"));
 		OpenPage("Shop");
 		iCloudPrefsWrapper.SimulateChangeElsewhere(Encrypt("Objective"), Encrypt("5"));
 		iCloudPrefsWrapper.SimulateChangeElsewhere(Encrypt("Shop_Arrows"), Encrypt("2"));

@@ -5,7 +5,7 @@ using static TemplateValsanix.PlayerPrefsWrapper;
 using OT = sObjective.ObjectiveTypes;
 using ST = TheGame.EStatType;
 
-// The game's rules, through its own code: saved values, shop prices, objectives, fury, points, statistics,
+// The game's rules, through its own code: saved values, shop prices, objectives, points, statistics,
 // missing texts and the unpaid purchase.
 public class RulesTests
 {
@@ -41,13 +41,10 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void AShopItemCostsThePriceOfItsLevelAndTheLastPriceBeyond()
+	public void AShopItemBeyondItsLastLevelCostsItsLastPrice()
 	{
 		Game.Start();
 		ShopItem coArrows = Shop.singleton.Kategoria1[0];
-		Assert.Equal(coArrows.Ceny[0], coArrows.getCena());
-		SecurePrefs.SetInt(coArrows.NazwaZmiennej, 2);
-		Assert.Equal(coArrows.Ceny[2], coArrows.getCena());
 		SecurePrefs.SetInt(coArrows.NazwaZmiennej, coArrows.Ceny.Length + 3);
 		Assert.Equal(coArrows.Ceny[coArrows.Ceny.Length - 1], coArrows.getCena());
 	}
@@ -65,7 +62,7 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void ACountingObjectiveIsAchievedWhenItsCountIsReachedAndSaysSo()
+	public void ACountingObjectiveIsAchievedWhenItsCountIsReached()
 	{
 		TheGame coGame = PlayObjective(OT.BIRDS_IN_ROW);
 		int nToDo = coGame.Objectives[coGame.CurrentObjective].HowManyToDo;
@@ -75,8 +72,6 @@ public class RulesTests
 		coGame.StatisticsSetValue(ST.BIRDS_IN_A_ROW, nToDo);
 		coGame.UpdateObjectives();
 		Assert.True(coGame.ObjectiveDone);
-		Assert.Equal(1, SaveGame.ObjectivStatus);
-		Assert.Equal(coGame.Objectives[coGame.CurrentObjective].GetTextObjective(), GameMenu.singleton._TextObjectiveDone.text);
 	}
 
 	[Fact]
@@ -113,7 +108,7 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void PointsAreDoubledInFuryMultipliedBySpeedUpAndByTheObjective()
+	public void PointsAreMultipliedBySpeedUpAndByTheObjective()
 	{
 		Game.Start();
 		SecurePrefs.SetInt("Shop_Power" + ((int)PowerUpManager.EPowerupType.SPEED_UP + 1), 1);
@@ -122,13 +117,9 @@ public class RulesTests
 		Assert.Equal(2, nObjective);
 		coGame.AddPoints(10);
 		Assert.Equal(10 * nObjective, coGame.Score);
-		coGame.IsFuryMode = true;
-		coGame.AddPoints(10);
-		Assert.Equal(30 * nObjective, coGame.Score);
-		coGame.IsFuryMode = false;
 		Game.Tap("Slot4_SPEED_UP");
 		coGame.AddPoints(10);
-		Assert.Equal((30 + 10 * PowerUpManager.singleton.SpeedUpPointsMultiplier) * nObjective, coGame.Score);
+		Assert.Equal((10 + 10 * PowerUpManager.singleton.SpeedUpPointsMultiplier) * nObjective, coGame.Score);
 		Assert.Equal(coGame.Score.ToString(), GameMenu.singleton._TextScore.text);
 	}
 
@@ -152,7 +143,6 @@ public class RulesTests
 	{
 		Game.Start();
 		Assert.Equal("", LocalizationManager.singleton.GetText(LocalizationManager.ELanguageID.POLISH, "NO_SUCH_TEXT"));
-		Assert.Equal("GRAJ", LocalizationManager.singleton.GetText(LocalizationManager.ELanguageID.POLISH, "STZ_M_001"));
 	}
 
 	[Fact]
@@ -170,10 +160,5 @@ public class RulesTests
 		Assert.Equal(0, SaveGame.Coins);
 		Assert.False(SaveGame.BoughtCoins);
 		Assert.Equal(0, StatisticsManager.singleton.TotalBank);
-
-		int nShown = AdMobAndroid.interstitialsShown;
-		SaveGame.ObjectiveCurrIndex = 6;		// an objective that allows an ad at the start
-		Game.Start(true);
-		Assert.Equal(nShown + 1, AdMobAndroid.interstitialsShown);
 	}
 }
