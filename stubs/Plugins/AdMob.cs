@@ -5,13 +5,11 @@ using System;
 
 public static class AdMobAndroid
 {
-	public static string publisherId;
-	public static string[] testDevices;
 	public static bool interstitialReady;
 	public static int interstitialsShown;
 
-	public static void init(string strPublisherId)				{ publisherId = strPublisherId; }
-	public static void setTestDevices(string[] tDeviceIds)		{ testDevices = tDeviceIds; }
+	public static void init(string strPublisherId)				{ }
+	public static void setTestDevices(string[] tDeviceIds)		{ }
 	public static void destroyBanner()							{ }
 	public static bool isInterstitalReady()						{ return interstitialReady; }
 

@@ -1,11 +1,8 @@
-// Stand-in for the OpenFeint plugin (OpenFeintWrapper): login succeeds; reported scores are kept in memory.
-using System.Collections.Generic;
+// Stand-in for the OpenFeint plugin (OpenFeintWrapper): login succeeds; reported scores go nowhere.
 
 public class OpenFeintWrapper
 {
 	public static OpenFeintWrapper instance = new OpenFeintWrapper();
-
-	public Dictionary<string, int> reportedScores = new Dictionary<string, int>();
 
 	bool m_bLoggedIn;
 
@@ -14,8 +11,5 @@ public class OpenFeintWrapper
 
 	public void reportScore(int nScore, string strLeaderboardId)
 	{
-		int nBest;
-		if (!reportedScores.TryGetValue(strLeaderboardId, out nBest) || nBest < nScore)
-			reportedScores[strLeaderboardId] = nScore;
 	}
 }

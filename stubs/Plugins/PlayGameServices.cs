@@ -42,9 +42,7 @@ public static class GPGManager
 
 public static class PlayGameServices
 {
-	public static string clientId;
 	public static string shownLeaderboard;				// the last leaderboard view opened ("" = all of them)
-	public static bool achievementsShown;
 
 	static GPGPlayerInfo m_LocalPlayer = new GPGPlayerInfo { playerId = "local_player", name = "Player" };
 	static bool m_bSignedIn;
@@ -52,7 +50,7 @@ public static class PlayGameServices
 	static HashSet<string> m_vAchievements = new HashSet<string>();
 
 	public static void init(string strClientId, bool bRequestAppStateScope, bool bFetchMetadata, bool bPauseUnity)
-	{ clientId = strClientId; }
+	{ }
 
 	public static bool isSignedIn()						{ return m_bSignedIn; }
 	public static GPGPlayerInfo getLocalPlayerInfo()	{ return m_bSignedIn ? m_LocalPlayer : null; }
@@ -66,7 +64,7 @@ public static class PlayGameServices
 	public static void signOut()						{ m_bSignedIn = false; }
 	public static void showLeaderboards()				{ shownLeaderboard = string.Empty; }
 	public static void showLeaderboard(string strLeaderboardId, GPGLeaderboardTimeScope eScope)	{ shownLeaderboard = strLeaderboardId; }
-	public static void showAchievements()				{ achievementsShown = true; }
+	public static void showAchievements()				{ }
 
 	public static void submitScore(string strLeaderboardId, long lScore)
 	{

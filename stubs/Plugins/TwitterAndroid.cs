@@ -1,12 +1,9 @@
 // Stand-in for the Twitter Android plugin (TwitterAndroid, TwitterAndroidManager): the login dialog logs in
-// at once, a posted update is kept in memory and reported as sent. Nothing is sent anywhere.
+// at once, a posted update is reported as sent. Nothing is sent anywhere.
 using System;
-using System.Collections.Generic;
 
 public static class TwitterAndroid
 {
-	public static List<string> postedUpdates = new List<string>();
-
 	static bool m_bLoggedIn;
 
 	public static bool isLoggedIn()		{ return m_bLoggedIn; }
@@ -24,7 +21,6 @@ public static class TwitterAndroid
 			TwitterAndroidManager.RequestFailed("not logged in");
 			return;
 		}
-		postedUpdates.Add(strStatus);
 		TwitterAndroidManager.RequestSucceeded(strStatus);
 	}
 }

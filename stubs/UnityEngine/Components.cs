@@ -2,7 +2,6 @@
 // components that show or play them (renderers, TextMesh, Animation, AudioSource, ParticleEmitter, Light,
 // GUITexture, Camera) as plain state. Its members are written from the game's calls; nothing is drawn or heard.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -15,62 +14,43 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
-		Dictionary<string, float> m_floats = new Dictionary<string, float>();
 		Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
-		Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>(), m_scales = new Dictionary<string, Vector2>();
-		public Shader shader;
-		public int renderQueue = 2000;
 
-		internal Material() { }
-		public Material(Shader shader) { this.shader = shader; }
+		public Material(Shader shader) { }
 		public Material(Material source)
 		{
-			name = source.name; shader = source.shader; renderQueue = source.renderQueue;
-			Material m = source;
-			m_colors = new Dictionary<string, Color>(m.m_colors); m_floats = new Dictionary<string, float>(m.m_floats);
-			m_textures = new Dictionary<string, Texture>(m.m_textures);
-			m_offsets = new Dictionary<string, Vector2>(m.m_offsets); m_scales = new Dictionary<string, Vector2>(m.m_scales);
+			name = source.name;
+			m_colors = new Dictionary<string, Color>(source.m_colors);
+			m_textures = new Dictionary<string, Texture>(source.m_textures);
 		}
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+		// Nothing reads texture offsets and scales back (nothing is drawn), so they are not kept.
+		public Vector2 mainTextureOffset { set { } }
 		public Color GetColor(string n) { Color c; return m_colors.TryGetValue(n, out c) ? c : Color.white; }
 		public void SetColor(string n, Color c) { m_colors[n] = c; }
-		public float GetFloat(string n) { float f; return m_floats.TryGetValue(n, out f) ? f : 0f; }
-		public void SetFloat(string n, float f) { m_floats[n] = f; }
 		public Texture GetTexture(string n) { Texture t; return m_textures.TryGetValue(n, out t) ? t : null; }
 		public void SetTexture(string n, Texture t) { m_textures[n] = t; }
-		public Vector2 GetTextureOffset(string n) { Vector2 v; return m_offsets.TryGetValue(n, out v) ? v : Vector2.zero; }
-		public void SetTextureOffset(string n, Vector2 v) { m_offsets[n] = v; }
-		public Vector2 GetTextureScale(string n) { Vector2 v; return m_scales.TryGetValue(n, out v) ? v : Vector2.one; }
-		public void SetTextureScale(string n, Vector2 v) { m_scales[n] = v; }
-		public bool HasProperty(string n)
-		{
-			return n == "_Color" || n == "_MainTex" || m_colors.ContainsKey(n) || m_floats.ContainsKey(n) || m_textures.ContainsKey(n);
-		}
+		public void SetTextureOffset(string n, Vector2 v) { }
+		public void SetTextureScale(string n, Vector2 v) { }
 	}
 
 	public class Texture : Object
 	{
-		public int width = 64, height = 64;
+		public int width = 64;
 	}
 
 	public class Texture2D : Texture
 	{
 		internal Texture2D() { }
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { this.width = width; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-		public void Apply() { }
-		// Takes the size from a PNG header; other images keep the size.
+		// Takes the width from a PNG header; other images keep the width.
 		public bool LoadImage(byte[] data)
 		{
 			if (data == null || data.Length < 24) return false;
 			if (data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
-			{
 				width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
-				height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
-			}
 			return true;
 		}
 	}
@@ -98,7 +78,7 @@ namespace UnityEngine
 		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { }
 	}
 
-	public class Font : Object { public Material material; }
+	public class Font : Object { }
 
 	public class AudioClip : Object
 	{
@@ -136,8 +116,7 @@ namespace UnityEngine
 			set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; own = true; }
 		}
 		public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); own = false; } }
-		public Material[] materials { get { Own(); return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); own = true; } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		public Material[] materials { get { Own(); return (Material[])mats.Clone(); } }
 
 		// World box: a TextMesh sized from its text, else the mesh's bounds (a 1x1 quad when none), scaled.
 		public Bounds bounds
@@ -169,31 +148,24 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		public bool useWorldSpace = true;
-		internal Vector3[] positions = new Vector3[2];
-		internal float startWidth = 1f, endWidth = 1f;
-		internal Color startColor = Color.white, endColor = Color.white;
-		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
-		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+		// Nothing reads the line back (nothing is drawn), so it is not kept.
+		public void SetVertexCount(int count) { }
+		public void SetPosition(int index, Vector3 position) { }
+		public void SetWidth(float start, float end) { }
+		public void SetColors(Color start, Color end) { }
 	}
 
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh ?? (sharedMesh = new Mesh()); } set { sharedMesh = value; } }
 	}
 
 	public class TextMesh : Component
 	{
 		public string text = "";
 		public Font font;
-		public int fontSize;
-		public float characterSize = 1f, lineSpacing = 1f, tabSize = 4f, offsetZ;
+		public float characterSize = 1f, lineSpacing = 1f;
 		public TextAnchor anchor;
-		public TextAlignment alignment;
-		public Color color = Color.white;
 	}
 
 	public class AnimationState
@@ -207,11 +179,11 @@ namespace UnityEngine
 		public AnimationBlendMode blendMode;
 		public float length { get { return clip != null ? clip.length : 1f; } }
 		public float normalizedTime { get { return time / length; } set { time = value * length; } }
-		public float normalizedSpeed { get { return speed / length; } set { speed = value * length; } }
+		public float normalizedSpeed { set { speed = value * length; } }
 	}
 
 	// An Animation knows the clips the scene gives it; an unknown name gets a placeholder state of 1 s.
-	public class Animation : Behaviour, IEnumerable
+	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
 		public bool playAutomatically = true;
@@ -240,26 +212,16 @@ namespace UnityEngine
 			foreach (AnimationState o in states)
 				if (o != s && o.layer == s.layer) { o.enabled = false; o.time = 0f; }
 			if (!s.enabled) s.time = 0f;
-			s.enabled = true; s.weight = 1f;
+			s.enabled = true;
 			return true;
 		}
-		public void CrossFade(string name, float fadeLength = 0.3f) { Play(name); }
-		public void Blend(string name, float targetWeight = 1f, float fadeLength = 0.3f)
-		{
-			AnimationState s = this[name];
-			s.enabled = true; s.weight = targetWeight;
-		}
 		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0f; } }
-		public void Stop(string name) { AnimationState s = this[name]; s.enabled = false; s.time = 0f; }
-		public void Sample() { }
 		public AnimationClip GetClip(string name) { AnimationState s = states.Find(x => x.name == name); return s != null ? s.clip : null; }
-		public int GetClipCount() { return states.Count; }
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			AnimationState s = this[newName];
 			s.clip = clip; s.wrapMode = clip.wrapMode;
 		}
-		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
 
 		internal override void Enabled() { if (playAutomatically && clip != null) Play(); }
 		internal void Advance(float dt)
@@ -278,23 +240,18 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, mute, playOnAwake = true;
+		public bool loop, playOnAwake = true;
 		[NonSerialized] bool m_playing;
-		[NonSerialized] float m_start, m_pausedAt = -1f, m_oneShotEnd;
+		[NonSerialized] float m_start, m_pausedAt = -1f;
 
 		float Now { get { return Time.realtimeSinceStartup; } }
 		public bool isPlaying
 		{
-			get
-			{
-				if (m_oneShotEnd > Now) return true;
-				return m_playing && m_pausedAt < 0f && clip != null && (loop || Now - m_start < clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f));
-			}
+			get { return m_playing && m_pausedAt < 0f && clip != null && (loop || Now - m_start < clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f)); }
 		}
 		public float time
 		{
 			get { return !m_playing ? 0f : m_pausedAt >= 0f ? m_pausedAt : Now - m_start; }
-			set { m_start = Now - value; if (m_pausedAt >= 0f) m_pausedAt = value; }
 		}
 		public void Play()
 		{
@@ -303,11 +260,7 @@ namespace UnityEngine
 			m_playing = true; m_pausedAt = -1f;
 		}
 		public void Play(ulong delay) { Play(); }
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-		{
-			if (clip != null) m_oneShotEnd = Mathf.Max(m_oneShotEnd, Now + clip.length);
-		}
-		public void Stop() { m_playing = false; m_pausedAt = -1f; m_oneShotEnd = 0f; }
+		public void Stop() { m_playing = false; m_pausedAt = -1f; }
 		public void Pause() { if (m_playing && m_pausedAt < 0f) m_pausedAt = Now - m_start; }
 		internal override void Enabled() { if (playOnAwake) Play(); }
 	}
@@ -315,13 +268,12 @@ namespace UnityEngine
 	public class AudioListener : Behaviour
 	{
 		public static float volume = 1f;
-		public static bool pause;
 	}
 
 	public struct Particle
 	{
-		public Vector3 position, velocity, angularVelocity;
-		public float energy, startEnergy, size, rotation;
+		public Vector3 position, velocity;
+		public float energy, size;
 		public Color color;
 	}
 
@@ -334,10 +286,8 @@ namespace UnityEngine
 		internal List<Particle> list = new List<Particle>();
 		internal float carry;
 
-		public int particleCount { get { return list.Count; } }
 		public Particle[] particles
 		{
-			get { return list.ToArray(); }
 			set { list = new List<Particle>(value); list.RemoveAll(p => p.energy <= 0f); }
 		}
 		public void Emit() { Emit(Mathf.RoundToInt(Random.Range(minEmission, maxEmission))); }
@@ -352,9 +302,8 @@ namespace UnityEngine
 		}
 		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color)
 		{
-			list.Add(new Particle { position = pos, velocity = velocity, size = size, energy = energy, startEnergy = energy, color = color });
+			list.Add(new Particle { position = pos, velocity = velocity, size = size, energy = energy, color = color });
 		}
-		public void ClearParticles() { list.Clear(); }
 		internal void Advance(float dt)
 		{
 			for (int i = list.Count - 1; i >= 0; i--)
@@ -374,32 +323,20 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 0.5f;
 	}
 
-	// Covers its scale times the screen around its (viewport) position, grown by pixelInset.
 	public class GUITexture : Behaviour
 	{
 		public Texture texture;
-		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Rect pixelInset;
-		public bool HitTest(Vector3 screenPosition, Camera camera = null) { return GetScreenRect(camera).Contains(screenPosition); }
-		public Rect GetScreenRect(Camera camera = null)
-		{
-			Vector3 p = transform.position, s = transform.lossyScale;
-			float w = Screen.width, h = Screen.height;
-			return new Rect(p.x * w - s.x * w / 2f + pixelInset.x, p.y * h - s.y * h / 2f + pixelInset.y, s.x * w + pixelInset.width, s.y * h + pixelInset.height);
-		}
 	}
 
 	// Looks down its own +z; orthographic (the game is 2D) unless told otherwise. The screen is 1280x800.
 	public class Camera : Behaviour
 	{
 		public bool orthographic = true;
-		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
-		public int cullingMask = -1;
+		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, depth;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		internal float m_aspect = -1f;
 
 		public static Camera main
 		{
@@ -411,13 +348,11 @@ namespace UnityEngine
 			}
 		}
 		public static Camera mainCamera { get { return main; } }
-		public static Camera[] allCameras { get { return Array.FindAll(Array.ConvertAll(FindObjectsOfType(typeof(Camera)), o => (Camera)o), c => c.enabled); } }
 
-		public float aspect { get { return m_aspect > 0f ? m_aspect : pixelRect.width / pixelRect.height; } set { m_aspect = value; } }
+		public float aspect { get { return pixelRect.width / pixelRect.height; } }
 		public Rect pixelRect
 		{
 			get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
-			set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
 		}
 
 		float HalfHeight(float z) { return orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * z; }

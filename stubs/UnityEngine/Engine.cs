@@ -33,10 +33,10 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in Engine.objects.ToArray()) if (go.transform.parent == null) Engine.Kill(go);
 			Engine.objects.Clear(); Engine.doomed.Clear(); Engine.pendingLoad = null; Engine.pendingOp = null; Engine.inFrame = false; Physics.touching.Clear();
-			Time.time = 0f; Time.realtime = 0f; Time.frameCount = 0; Time.timeScale = 1f; Time.levelStart = 0f;
+			Time.time = 0f; Time.realtime = 0f; Time.frameCount = 0; Time.timeScale = 1f;
 			Input.held = Input.btn = Input.prev = false; Input.pending.Clear(); Input.keys.Clear();
 			PlayerPrefs.d = null; InternetReachable = true; OpenedURL = null; Errors.Clear();
-			Application.loadedLevelName = ""; AudioListener.volume = 1f; AudioListener.pause = false;
+			Application.loadedLevelName = ""; AudioListener.volume = 1f;
 			Physics.gravity = new Vector3(0f, -9.81f, 0f);
 		}
 		// Makes a GameObject built by a scene builder a prefab asset: out of the scene, never awoken or updated,
@@ -71,7 +71,7 @@ namespace UnityEngine
 			if (!scenes.TryGetValue(name, out build)) { Debug.LogError("Level '" + name + "' couldn't be loaded"); return; }
 			foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null && !go.keep) Kill(go);
 			doomed.RemoveAll(d => d.Key.destroyed);
-			Application.loadedLevelName = name; Time.levelStart = Time.time;
+			Application.loadedLevelName = name;
 			loading = true;
 			try { build(); } finally { loading = false; }
 			foreach (GameObject go in objects.ToArray()) Sync(go, false);
@@ -136,7 +136,7 @@ namespace UnityEngine
 			{
 				string n = pendingLoad; AsyncOperation op = pendingOp; pendingLoad = null; pendingOp = null;
 				Load(n, null);
-				if (op != null) { op.isDone = true; op.progress = 1f; }
+				if (op != null) op.isDone = true;
 			}
 		}
 
@@ -236,7 +236,7 @@ namespace UnityEngine
 		static GameObject CopyTree(GameObject s, Transform parent, Dictionary<Object, Object> map)
 		{
 			GameObject g = new GameObject(s.name);
-			g.tag = s.tag; g.layer = s.layer; g.act = s.act;
+			g.tag = s.tag; g.act = s.act;
 			Transform t = g.transform;
 			map[s] = g; map[s.transform] = t;
 			t.lp = s.transform.lp; t.lr = s.transform.lr; t.ls = s.transform.ls;
@@ -251,8 +251,8 @@ namespace UnityEngine
 			return g;
 		}
 
-		// The fields Unity serializes: every field of the engine's own types; public or [SerializeField] ones of
-		// the game's types whose type Unity can serialize.
+		// The fields Unity serializes: every field of the engine's own types; public ones of the game's types
+		// whose type Unity can serialize.
 		static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
 		{
 			for (Type t = src.GetType(); t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
@@ -261,7 +261,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
 					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.IsLiteral) continue;
-					if (!engine && (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serializable(f.FieldType))) continue;
+					if (!engine && (!f.IsPublic || !Serializable(f.FieldType))) continue;
 					f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
 				}
 			}
@@ -312,7 +312,6 @@ namespace UnityEngine
 		string m_name = "";
 		public virtual string name { get { return m_name; } set { m_name = value; } }
 
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override int GetHashCode() { return id; }
 		public override bool Equals(object o) { return o is Object ob ? this == ob : o == null && this == null; }
@@ -333,8 +332,6 @@ namespace UnityEngine
 		{
 			if (!ReferenceEquals(obj, null)) Engine.doomed.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
-		public static void DestroyImmediate(Object obj) { Engine.Kill(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.Kill(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -360,7 +357,6 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> comps = new List<Component>();
 		internal bool act = true, prefab, keep, dying;
-		public int layer;
 		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
@@ -370,13 +366,11 @@ namespace UnityEngine
 			comps.Add(new Transform { go = this });
 			Engine.objects.Add(this);
 		}
-		public GameObject(string name, params Type[] components) : this(name) { foreach (Type t in components) AddComponent(t); }
 
 		public Transform transform { get { return (Transform)comps[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return act; } }
 		public bool activeInHierarchy { get { return !prefab && act && (transform.par == null || transform.par.gameObject.activeInHierarchy); } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		public bool active { get { return activeInHierarchy; } }
 
 		public void SetActive(bool value)
 		{
@@ -384,12 +378,11 @@ namespace UnityEngine
 			act = value;
 			Engine.Sync(this, true);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+				foreach (Type need in new[] { r.m_Type0, r.m_Type1 })
 					if (need != null && !need.IsAbstract && GetComponent(need) == null) AddComponent(need);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.go = this; comps.Add(c);
@@ -404,13 +397,7 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in comps) if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
 		public Component[] GetComponents(Type type) { return comps.FindAll(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
-		public T[] GetComponents<T>() where T : Component { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)c); }
 		public Component GetComponentInChildren(Type type)
 		{
 			Component[] a = GetComponentsInChildren(type, false);
@@ -434,17 +421,9 @@ namespace UnityEngine
 			foreach (Transform t in g.transform.kids) Collect(t.gameObject, type, inactive, found);
 		}
 
-		// By name to every MonoBehaviour of the object (its parents, its children), any visibility, enabled or not.
+		// By name to every MonoBehaviour of the object (or its children), any visibility, enabled or not.
 		const SendMessageOptions Req = SendMessageOptions.RequireReceiver;
 		public void SendMessage(string name, object value = null, SendMessageOptions options = Req) { Send(new[] { this }, name, value, options); }
-		public void SendMessage(string name, SendMessageOptions options) { SendMessage(name, null, options); }
-		public void SendMessageUpwards(string name, object value = null, SendMessageOptions options = Req)
-		{
-			List<GameObject> l = new List<GameObject>();
-			for (Transform t = transform; t != null; t = t.par) l.Add(t.gameObject);
-			Send(l, name, value, options);
-		}
-		public void SendMessageUpwards(string name, SendMessageOptions options) { SendMessageUpwards(name, null, options); }
 		public void BroadcastMessage(string name, object value = null, SendMessageOptions options = Req)
 		{
 			List<GameObject> l = new List<GameObject>();
@@ -462,34 +441,12 @@ namespace UnityEngine
 			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
 
-		public static GameObject Find(string name)
-		{
-			string rest = null;
-			name = name.TrimStart('/');
-			int slash = name.IndexOf('/');
-			if (slash >= 0) { rest = name.Substring(slash + 1); name = name.Substring(0, slash); }
-			foreach (GameObject go in Engine.objects)
-			{
-				if (go.name != name || !go.activeInHierarchy) continue;
-				if (rest == null) return go;
-				Transform t = go.transform.Find(rest);
-				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-			}
-			return null;
-		}
-		public static GameObject FindWithTag(string tag) { GameObject[] a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.objects.FindAll(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
-
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 	}
 
 	public class Component : Object
@@ -506,27 +463,13 @@ namespace UnityEngine
 		public Collider collider { get { return go.collider; } }
 		public AudioSource audio { get { return go.audio; } }
 		public Animation animation { get { return go.animation; } }
-		public Light light { get { return go.light; } }
-		public Camera camera { get { return go.camera; } }
 		public ParticleEmitter particleEmitter { get { return go.particleEmitter; } }
-		public GUITexture guiTexture { get { return go.guiTexture; } }
 
-		public bool CompareTag(string t) { return go.tag == t; }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
-		public Component GetComponent(string type) { return go.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return go.GetComponents(type); }
-		public T[] GetComponents<T>() where T : Component { return go.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
-		public T GetComponentInChildren<T>() where T : Component { return go.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return go.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return go.GetComponentsInChildren<T>(includeInactive); }
 		const SendMessageOptions Req = SendMessageOptions.RequireReceiver;
 		public void SendMessage(string name, object value = null, SendMessageOptions options = Req) { go.SendMessage(name, value, options); }
 		public void SendMessage(string name, SendMessageOptions options) { go.SendMessage(name, null, options); }
-		public void SendMessageUpwards(string name, object value = null, SendMessageOptions options = Req) { go.SendMessageUpwards(name, value, options); }
-		public void SendMessageUpwards(string name, SendMessageOptions options) { go.SendMessageUpwards(name, null, options); }
-		public void BroadcastMessage(string name, object value = null, SendMessageOptions options = Req) { go.BroadcastMessage(name, value, options); }
 		public void BroadcastMessage(string name, SendMessageOptions options) { go.BroadcastMessage(name, null, options); }
 	}
 
@@ -558,19 +501,10 @@ namespace UnityEngine
 		}
 		public void CancelInvoke() { invokes.Clear(); }
 		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.name == methodName); }
-		public bool IsInvoking() { return invokes.Count > 0; }
-		public bool IsInvoking(string methodName) { return invokes.Exists(i => i.name == methodName); }
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Begin(routine, null); }
-		public Coroutine StartCoroutine(string methodName, object value = null)
+		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			MethodInfo m = Engine.Method(GetType(), methodName);
-			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return new Coroutine { done = true }; }
-			return Begin((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null), methodName);
-		}
-		Coroutine Begin(IEnumerator routine, string name)
-		{
-			Coroutine co = new Coroutine { it = routine, owner = this, name = name };
+			Coroutine co = new Coroutine { it = routine, owner = this };
 			if (!go.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + go.name + "' is inactive!");
@@ -581,11 +515,6 @@ namespace UnityEngine
 			co.Step();
 			return co;
 		}
-		public void StopCoroutine(string methodName) { Stop(routines.FindAll(c => c.name == methodName)); }
-		public void StopCoroutine(IEnumerator routine) { Stop(routines.FindAll(c => c.it == routine)); }
-		public void StopCoroutine(Coroutine routine) { Stop(routines.FindAll(c => c == routine)); }
-		public void StopAllCoroutines() { Stop(new List<Coroutine>(routines)); }
-		void Stop(List<Coroutine> l) { foreach (Coroutine c in l) { c.done = true; routines.Remove(c); } }
 	}
 
 	public class YieldInstruction { }
@@ -595,7 +524,6 @@ namespace UnityEngine
 	{
 		internal IEnumerator it;
 		internal MonoBehaviour owner;
-		internal string name;
 		internal bool done;
 		object wait;
 		float until;
@@ -634,7 +562,7 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
 		public Quaternion localRotation { get { return lr; } set { lr = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { set { lr = Quaternion.Euler(value); } }
 		public Vector3 position
 		{
 			get { return par == null ? lp : par.TransformPoint(lp); }
@@ -645,9 +573,7 @@ namespace UnityEngine
 			get { return par == null ? lr : par.rotation * lr; }
 			set { lr = par == null ? value : Quaternion.Inverse(par.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return par == null ? ls : Vector3.Scale(par.lossyScale, ls); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
@@ -667,8 +593,6 @@ namespace UnityEngine
 			Engine.Sync(go, true);
 		}
 		public Transform root { get { return par == null ? this : par.root; } }
-		public int childCount { get { return kids.Count; } }
-		public Transform GetChild(int index) { return kids[index]; }
 		public Transform Find(string name)
 		{
 			Transform t = this;
@@ -688,29 +612,11 @@ namespace UnityEngine
 			Vector3 q = lp + lr * Vector3.Scale(ls, p);
 			return par == null ? q : par.TransformPoint(q);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (par != null) p = par.InverseTransformPoint(p);
 			return Vector3.Scale(Inv(ls), Quaternion.Inverse(lr) * (p - lp));
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-		{
-			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-		}
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
-		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) lr = lr * q; else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self) axis = TransformDirection(axis);
-			rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
 	}
 }

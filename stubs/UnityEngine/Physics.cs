@@ -7,11 +7,7 @@ namespace UnityEngine
 {
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
-		public float distance;
-		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+		public Vector3 point;
 	}
 
 	public class Collider : Component
@@ -39,7 +35,7 @@ namespace UnityEngine
 			float d;
 			hitInfo = new RaycastHit();
 			if (!Live || !Hit(ray, out d) || d > distance) return false;
-			hitInfo.point = ray.GetPoint(d); hitInfo.distance = d; hitInfo.collider = this; hitInfo.normal = -ray.direction;
+			hitInfo.point = ray.GetPoint(d);
 			return true;
 		}
 	}
@@ -72,23 +68,14 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		Vector3 m_velocity;
-		[NonSerialized] bool m_sleeping;
 		public Vector3 angularVelocity;
 		public bool isKinematic, useGravity = true, freezeRotation;
-		public float mass = 1f, drag;
 
-		public Vector3 velocity { get { return m_velocity; } set { m_velocity = value; m_sleeping = false; } }
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		// A force over this frame.
-		public void AddForce(Vector3 force) { velocity += force / mass * Time.deltaTime; }
-		public void AddTorque(Vector3 torque) { angularVelocity += torque / mass * Time.deltaTime; m_sleeping = false; }
-		public void Sleep() { m_velocity = Vector3.zero; angularVelocity = Vector3.zero; m_sleeping = true; }
-		public void WakeUp() { m_sleeping = false; }
+		public Vector3 velocity { get { return m_velocity; } set { m_velocity = value; } }
 
 		internal void Step(float dt)
 		{
-			if (isKinematic || m_sleeping) return;
+			if (isKinematic) return;
 			if (useGravity) m_velocity += Physics.gravity * dt;
 			transform.position += m_velocity * dt;
 			if (!freezeRotation && angularVelocity.sqrMagnitude > 0f)
@@ -99,7 +86,6 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-		public const int DefaultRaycastLayers = -5;
 		internal static HashSet<long> touching = new HashSet<long>();
 
 		static List<Collider> All()
@@ -109,32 +95,6 @@ namespace UnityEngine
 				if (go.activeInHierarchy)
 					foreach (Component c in go.comps) if (c is Collider col && !col.destroyed && col.enabled) l.Add(col);
 			return l;
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			hitInfo = new RaycastHit();
-			RaycastHit[] all = RaycastAll(ray, distance, layerMask);
-			if (all.Length == 0) return false;
-			hitInfo = all[0];
-			return true;
-		}
-		public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
-		}
-		// Nearest first.
-		public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			List<RaycastHit> hits = new List<RaycastHit>();
-			foreach (Collider c in All())
-			{
-				RaycastHit h;
-				if ((layerMask & 1 << c.gameObject.layer) != 0 && c.Raycast(ray, out h, distance)) hits.Add(h);
-			}
-			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
-			return hits.ToArray();
 		}
 
 		// A sphere's bounds hold its centre and radius.

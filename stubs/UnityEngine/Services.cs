@@ -11,15 +11,14 @@ namespace UnityEngine
 	// One frame is 1/30 s of real time; game time is scaled by timeScale.
 	public static class Time
 	{
-		internal static float realtime, levelStart;
+		internal static float realtime;
 		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float fixedDeltaTime { get; } = 0.02f;
 		public static float deltaTime { get { return timeScale / 30f; } }
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float realtimeSinceStartup { get { return realtime; } }
-		public static float timeSinceLevelLoad { get { return time - levelStart; } }
 	}
 
 	// Mouse button 0 from the host's SetMouse (one touch while it is down) and keys pressed for one frame.
@@ -40,7 +39,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !btn && prev; }
 		public static int touchCount { get { return btn ? 1 : 0; } }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 	}
 
 	public static class Screen
@@ -52,13 +50,11 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get; internal set; }
 	}
 
 	public static class Application
 	{
 		public static string loadedLevelName { get; internal set; } = "";
-		public static void LoadLevel(string name) { Engine.Load(name, null); }
 		public static AsyncOperation LoadLevelAsync(string name) { AsyncOperation op = new AsyncOperation(); Engine.Load(name, op); return op; }
 		public static void OpenURL(string url) { EngineHost.OpenedURL = url; }
 		public static string persistentDataPath
@@ -70,8 +66,7 @@ namespace UnityEngine
 			}
 		}
 		public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Data"); } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		public static SystemLanguage systemLanguage { get; } = SystemLanguage.English;
 		public static NetworkReachability internetReachability
 		{
 			get { return EngineHost.InternetReachable ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
@@ -93,7 +88,6 @@ namespace UnityEngine
 		}
 		public bool isDone { get { return true; } }
 		public int size { get { return bytes.Length; } }
-		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public AudioClip GetAudioClip(bool threeD, bool stream = false) { return new AudioClip { name = Path.GetFileName(url) }; }
 	}
 
@@ -101,7 +95,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); EngineHost.Errors.Add("" + message); }
 		public static void LogException(Exception exception) { Console.Error.WriteLine(exception); EngineHost.Errors.Add(exception.ToString()); }
 	}
@@ -164,7 +157,6 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return D.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (D.Remove(key)) Write(); }
 		public static void DeleteAll() { D.Clear(); Write(); }
-		public static void Save() { Write(); }
 	}
 
 	// The art is not here: Load gives a blank placeholder named after the path (a Texture2D unless asked otherwise).
@@ -179,14 +171,12 @@ namespace UnityEngine
 			o.name = path.Substring(path.LastIndexOf('/') + 1);
 			return o;
 		}
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static void UnloadAsset(Object assetToUnload) { }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
 	}
 
 	public static class Gizmos
 	{
-		public static Color color { get; set; }
+		public static Color color { set { } }
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
 	}
@@ -201,32 +191,25 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0, m_Type1;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 	}
 	public sealed class HideInInspector : Attribute { }
 	public sealed class ExecuteInEditMode : Attribute { }
 	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum AnimationBlendMode { Blend, Additive }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
+	public enum AnimationBlendMode { Blend }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum SystemLanguage { Chinese = 6, Dutch = 9, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Polish = 27, Portuguese = 28, Russian = 30, Spanish = 34, Swedish = 35, Turkish = 37, Unknown = 40 }
+	public enum TextureFormat { ARGB32 = 5 }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
+	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Polish = 27, Russian = 30, Spanish = 34 }
+	// The keys the game reads.
 	public enum KeyCode
 	{
-		None = 0, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-		KeypadPeriod, KeypadDivide, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter, KeypadEquals, UpArrow, DownArrow, RightArrow, LeftArrow
+		Space = 32, Alpha1 = 49, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		E = 101, K = 107, S = 115, Y = 121, KeypadMinus = 269, KeypadPlus
 	}
 }

@@ -16,7 +16,6 @@ public class GameMenu : MonoBehaviour
     public static event System.Action EventBtnExitObjectivePressed;
     public static event System.Action EventBtnHelpPressed;
     public static event System.Action EventBtnSwitchSoundPressed;
-    public static event System.Action EventBtnSubmitChallengePressed;
 
     public Camera GuiCamera;
 
