@@ -154,6 +154,7 @@ public class PagesAndServicesTests
 		TGameCenterWrapper.SignOut();			// the sign-in is kept across starts
 		Game.Play();
 		ShootABirdAndEndTheRound();				// signed out: the scores are cached, and saved when the app pauses
+		TGameCenterWrapper.singleton.AwardAchievement("Achievement");	// a completed achievement is saved too
 		EngineHost.SendPause(true);
 		Game.Start(true);
 		List<string> vSent = new List<string>();
@@ -170,6 +171,7 @@ public class PagesAndServicesTests
 		ShootABirdAndEndTheRound();
 		EngineHost.SendPause(true);				// back to the game: the summary asks for the scores again
 		EngineHost.SendPause(false);
+		Assert.Equal(1, GetIntSecure("NumCompletedAchievements", 0));	// restored at the restart, saved again
 		Game.Run(1f);
 		string[] vFriend = Text("FriendsHiScore").Split(' ');
 		Assert.Equal(TGameCenterWrapper.GetPlayerAlias(), vFriend[0]);

@@ -41,7 +41,7 @@ public class PowerDuck : MonoBehaviour
 				{
 					m_fTimer = _TimeExplosion;
 				}
-				m_COSphereCollider.radius = (m_fTimer / _TimeExplosion) * _MaxRange;
+				if(m_COSphereCollider) m_COSphereCollider.radius = (m_fTimer / _TimeExplosion) * _MaxRange;
 			}
 			else
 			{

@@ -16,6 +16,7 @@ public class GameMenu : MonoBehaviour
     public static event System.Action EventBtnExitObjectivePressed;
     public static event System.Action EventBtnHelpPressed;
     public static event System.Action EventBtnSwitchSoundPressed;
+    public static event System.Action EventBtnSubmitChallengePressed;
 
     public Camera GuiCamera;
 
@@ -214,6 +215,9 @@ public class GameMenu : MonoBehaviour
                 HideGroup(_PageSwitchLanguage.gameObject);
                 PlayerPrefs.SetInt("ShowCountingSummary", 0);
                 ShowGroup(m_goMenu);
+                break;
+            case Button.EButtonID.CHALLENGE:
+                Raise(EventBtnSubmitChallengePressed);
                 break;
             case Button.EButtonID.DEBUG_ADD_MONEY:
                 DebugAddMoney();

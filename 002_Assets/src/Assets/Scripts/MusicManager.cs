@@ -140,7 +140,7 @@ public class MusicManager : MonoBehaviour
 
 	void UpdateFadeIn()
 	{
-		m_fFadeInOutTimer += Time.fixedDeltaTime;
+		m_fFadeInOutTimer += Time.deltaTime;
 		if (m_fFadeInOutTimer >= _TimeFadeIn)
 		{
 			m_fFadeInOutTimer = _TimeFadeIn;
@@ -152,12 +152,12 @@ public class MusicManager : MonoBehaviour
 
 	void UpdateFadeOut()
 	{
-		m_fFadeInOutTimer -= Time.fixedDeltaTime;
+		m_fFadeInOutTimer -= Time.deltaTime;
 		if (m_fFadeInOutTimer <= 0.0f)
 		{
 			m_fFadeInOutTimer = 0.0f;
 			enabled = false;
-			m_eState = EState.STOP;
+			Stop();
 			if (m_CONextAudioClip != null)
 			{
 				m_COAudioSource.clip = m_CONextAudioClip;

@@ -172,7 +172,7 @@ public class PowerupFrameFadeInOut : DialogInOut {
 	{
 		if(bVisible)
 		{
-			SetBlend (_MaxBlend);
+			SetBlend (1F);
 			m_eState = EState.ACTIVE_GLOW;
 			gameObject.SetActive (true);
 			m_fTimer = _FadeInTime;

@@ -319,7 +319,7 @@ public class BowmanTwin : MonoBehaviour
 				Vector3			start_pos	 = m_COTransform.position + ( Vector3.forward );			
 				Vector3			velocity	 = -m_vArrowDir * m_fArrowSpeed;
 				
-				float a = -( nNumArrows -2 ) * fAngle;
+				float a = -( nNumArrows -1 ) * fAngle * 0.5f;
 
 				for( int i = 0; i < nNumArrows; i++ )
 				{					

@@ -45,9 +45,9 @@ public class SpriteManager : MonoBehaviour
 			return baseUVs[index];
 		}
 
-		public Vector2[] GetAllUV()
+		public Vector2[] GetAllUV(bool flip = false)
 		{
-			return baseUVs;
+			return flip ? baseUVsFlip : baseUVs;
 		}
 	}
 
@@ -230,7 +230,7 @@ public class SpriteManager : MonoBehaviour
 
 	public Vector2[] GetUV(int nSpriteID, bool flip)
 	{
-		return sprajty[nSpriteID].GetAllUV();
+		return sprajty[nSpriteID].GetAllUV(flip);
 	}
 
 	private void DrawSprite(Vector3 pos, float angle, float size, float blend, int id, bool flip)

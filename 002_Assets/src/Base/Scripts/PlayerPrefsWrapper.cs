@@ -1,5 +1,6 @@
 using System.Text;
 using System;
+using System.Globalization;
 using UnityEngine;
 
  namespace TemplateValsanix
@@ -226,7 +227,7 @@ using UnityEngine;
 
             static SetKeyDelegate[] s_SetPrefs = new SetKeyDelegate[]
             {
-            (string name, string value) => { float v = float.Parse(value); PlayerPrefsWrapper.SetFloat(name, float.Parse(value)); return v; },
+            (string name, string value) => { float v = float.Parse(value, CultureInfo.InvariantCulture); PlayerPrefsWrapper.SetFloat(name, float.Parse(value, CultureInfo.InvariantCulture)); return v; },
             (string name, string value) => { int v = int.Parse(value); PlayerPrefsWrapper.SetInt(name, v); return v; },
             (string name, string value) => { PlayerPrefsWrapper.SetString(name, value); return value; },
             };
@@ -284,14 +285,14 @@ using UnityEngine;
 
             public static void SetFloat(string name, float value)
             {
-                SetString(name, value.ToString(), KeyType.Float);
+                SetString(name, value.ToString(CultureInfo.InvariantCulture), KeyType.Float);
             }
 
             public static float GetFloat(string name, float defaultValue)
             {
                 try
                 {
-                    return float.Parse(GetString(name, defaultValue.ToString(), KeyType.Float));
+                    return float.Parse(GetString(name, defaultValue.ToString(CultureInfo.InvariantCulture), KeyType.Float), CultureInfo.InvariantCulture);
                 }
                 catch (Exception exception)
                 {
@@ -331,7 +332,7 @@ using UnityEngine;
                     object o = s_GetPrefs[(int)type](name, string.Empty);
 
                     PlayerPrefsWrapper.DeleteKey(name);
-                    SetString(name, o.ToString(), type);
+                    SetString(name, Convert.ToString(o, CultureInfo.InvariantCulture), type);
 
                     return o;
                 }
@@ -398,8 +399,8 @@ using UnityEngine;
             {
             (string name, string value) =>
             {
-                float floatValue = float.Parse(value);
-                iCloudPrefsWrapper.setFloat(name, float.Parse(value));
+                float floatValue = float.Parse(value, CultureInfo.InvariantCulture);
+                iCloudPrefsWrapper.setFloat(name, float.Parse(value, CultureInfo.InvariantCulture));
 
                 return floatValue;
             },
@@ -470,14 +471,14 @@ using UnityEngine;
 
             public static void SetFloat(string name, float value)
             {
-                SetString(name, value.ToString(), KeyType.Float);
+                SetString(name, value.ToString(CultureInfo.InvariantCulture), KeyType.Float);
             }
 
             public static float GetFloat(string name, float defaultValue)
             {
                 try
                 {
-                    return float.Parse(GetString(name, defaultValue.ToString(), KeyType.Float));
+                    return float.Parse(GetString(name, defaultValue.ToString(CultureInfo.InvariantCulture), KeyType.Float), CultureInfo.InvariantCulture);
                 }
                 catch (Exception exception)
                 {
@@ -517,7 +518,7 @@ using UnityEngine;
                     object o = s_GetPrefs[(int)type](name, string.Empty);
 
                     iCloudPrefsWrapper.removeObjectForKey(name);
-                    SetString(name, o.ToString(), type);
+                    SetString(name, Convert.ToString(o, CultureInfo.InvariantCulture), type);
 
                     return o;
                 }

@@ -1195,6 +1195,7 @@ Play
 FillWholeSummaryScreen
 ()
 	{
+		if( m_eState == EState.DELAY ){ m_fTimer = 0f; UpdateDelay(); }	// a count cut short still reads its new hiscores
 		
 m_eState
  = 

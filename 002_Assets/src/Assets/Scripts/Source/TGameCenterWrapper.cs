@@ -542,7 +542,7 @@ public class TGameCenterWrapper : TSingleton<TGameCenterWrapper>
 		for (int i = 0; i < nNumSavedAchievements; i++)
 		{
 			strAchievementName = PlayerPrefsWrapper.GetStringSecure("Achieve_Complete_id" + i, string.Empty);
-			if (strAchievementName != string.Empty && m_vAchievements.ContainsKey(strAchievementName))
+			if (strAchievementName != string.Empty)
 			{ m_vAchievements[strAchievementName] = PlayerPrefsWrapper.GetFloatSecure("Achieve_Complete_val" + i, 0); }
 		}
 

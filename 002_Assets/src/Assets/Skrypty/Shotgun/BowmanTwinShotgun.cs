@@ -213,7 +213,7 @@ public class BowmanTwinShotgun : MonoBehaviour
 								
 								m_fShootAngle = Mathf.Lerp( m_fShootAngle, targetAngle, 12.0f * Time.smoothDeltaTime );
 
-								if( m_fTimeBtwShoots >= _TimeBtwShoots && targetAngle - m_fShootAngle < 5.0f )
+								if( m_fTimeBtwShoots >= _TimeBtwShoots && Mathf.Abs( targetAngle - m_fShootAngle ) < 5.0f )
 								{
 										m_fTimeBtwShoots = 0.0f;
 										Shoot();

@@ -91,7 +91,7 @@ public class Strzalka : MonoBehaviour
 
     public float PercentLegth
     {
-        get { return m_fCurrLength / (_MaxLength - _MinLength); }
+        get { return (m_fCurrLength - _MinLength) / (_MaxLength - _MinLength); }
     }
 
     public Vector3 ArrowDir

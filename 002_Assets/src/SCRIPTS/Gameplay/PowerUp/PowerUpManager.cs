@@ -293,7 +293,7 @@ public class PowerUpManager : MonoBehaviour {
                 if (nNumBirds > 0)
                 {	
                     // U (X) : cilova - prvni
-                    float deltaX = (_PowerUpDataArrowShower._RightBottomPos.x - _PowerUpDataArrowShower._LeftTopPos.x) / (_PowerUpDataArrowShower._NumArrows);
+                    float deltaX = (_PowerUpDataArrowShower._RightBottomPos.x - _PowerUpDataArrowShower._LeftTopPos.x) / (nNumBirds);
 
                     // U (Y) : nejdrivejsi - posledni
                     float deltaY = (_PowerUpDataArrowShower._LeftTopPos.y - _PowerUpDataArrowShower._RightBottomPos.y);

@@ -155,7 +155,7 @@ public class DialogFadeInOut : DialogInOut
                 {
                     SetBlend(0);
                 } else
-                    SetBlend(_MaxBlend);
+                    SetBlend(1);
 
                 m_bMaxBlend = !m_bMaxBlend;
                 m_fBlinkTimer = 0;
@@ -176,7 +176,7 @@ public class DialogFadeInOut : DialogInOut
     {
         if (bVisible)
         {
-            SetBlend(_MaxBlend);
+            SetBlend(1);
             m_eState = EState.ACTIVE_GLOW;
             gameObject.SetActive(true);
             m_fTimer = _FadeInOutTime;

@@ -94,6 +94,7 @@ public class DialogFriendsToChallenge : MonoBehaviour
 
 	void Awake()
 	{
+		GameMenu.EventBtnSubmitChallengePressed += GameMenuBtnSubmitChallengePressed;
 	}
 
 	void OnDestroy()
@@ -239,7 +240,7 @@ public class DialogFriendsToChallenge : MonoBehaviour
 
 		#region DRAG_LOGIC
 
-		if (Input.GetMouseButtonDown(0) && m_recDrawFriends.Contains(Input.mousePosition))
+		if (Input.GetMouseButtonDown(0) && m_recDrawFriends.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)))
 		{
 			m_vLastMousePos = Input.mousePosition;
 			m_bDragEnabled = true;
@@ -346,7 +347,7 @@ public class DialogFriendsToChallenge : MonoBehaviour
 		{
 			EvBtnLowerScorePressed();
 		}
-		if (Event.current.type == EventType.Layout)
+		if (Event.current.type == EventType.Repaint)
 		{
 			m_recBeforeFriends = GUILayoutUtility.GetLastRect();
 		}
@@ -427,7 +428,7 @@ public class DialogFriendsToChallenge : MonoBehaviour
 		if (GUILayout.Button("Select Lower Scores", GUILayout.Height(64)))
 		{
 		}
-		m_recBeforeFriends = GUILayoutUtility.GetLastRect();
+		if (Event.current.type == EventType.Repaint) m_recBeforeFriends = GUILayoutUtility.GetLastRect();
 
 		GUILayout.EndHorizontal();
 
