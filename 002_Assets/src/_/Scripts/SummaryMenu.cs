@@ -1306,10 +1306,10 @@ Parse
 [0] );
 			
 fVersion
-+= int.
++= Mathf.Min( int.
 Parse
 ( strVersion
-[1] )*0.1f;
+[1] ), 9 )*0.1f;
 			
 		}else if( strVersion.
 Length
