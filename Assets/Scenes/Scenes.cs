@@ -137,14 +137,14 @@ public static class Scenes
 		return coText;
 	}
 
-	// a data table of 002_Assets/src/Assets/Scenes (copied beside the game under Data/): its rows of
+	// a data table of Assets/Scenes (copied beside the game under Data/): its rows of
 	// tab-separated cells, "\n" in a cell standing for a line break; short rows are filled with their
 	// third cell (the localization table writes out ID, NOTES, ENGLISH and POLISH; the other languages
 	// repeat English)
 	public static List<List<string>> Table(string strFile, int nColumns)
 	{
 		List<List<string>> vRows = new List<List<string>>();
-		foreach (string strLine in File.ReadAllLines(Path.Combine(Application.dataPath, "src/Assets/Scenes", strFile)))
+		foreach (string strLine in File.ReadAllLines(Path.Combine(Application.dataPath, "Scenes", strFile)))
 		{
 			if (strLine.Length == 0)
 				continue;
