@@ -209,7 +209,7 @@ public class TheGame : MonoBehaviour {
    public Kontener GetWaveGoldBirds { get { return Waves[m_nCurrentWave]._GoldBirds; } }
 
    [ContextMenu("Reset Save")]
-   private void CS() {
+   private void ResetSave() {
       PlayerPrefs.DeleteAll();
    }
 

@@ -29,8 +29,8 @@ public class PowerupEffect : MonoBehaviour
 		{
 			m_vData.Add(_Data[i]._PowerUpType, _Data[i]._Color);
 		}
-		PowerUpSlot.EventSlotEnabled += EventSlotEnabled;
-		PowerUpSlot.EventSlotEnabledBlinking += EventSlotEnabledBlinking;
+		PowerUpSlot.EventSlotEnabled += EvSlotEnabled;
+		PowerUpSlot.EventSlotEnabledBlinking += EvSlotEnabledBlinking;
 		float fAspect = (float) Math.Round(Camera.mainCamera.aspect, 2);
 		Vector3 vScale = transform.localScale;
 		vScale.x *= fAspect / 1.33f;
@@ -41,11 +41,11 @@ public class PowerupEffect : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		PowerUpSlot.EventSlotEnabled -= EventSlotEnabled;
-		PowerUpSlot.EventSlotEnabledBlinking -= EventSlotEnabledBlinking;
+		PowerUpSlot.EventSlotEnabled -= EvSlotEnabled;
+		PowerUpSlot.EventSlotEnabledBlinking -= EvSlotEnabledBlinking;
 	}
 	
-	private void EventSlotEnabled(PowerUpManager.EPowerupType eType, bool bVisible)
+	private void EvSlotEnabled(PowerUpManager.EPowerupType eType, bool bVisible)
 	{
 		if(bVisible)
 		{
@@ -92,7 +92,7 @@ public class PowerupEffect : MonoBehaviour
 		}
 	}
 	
-	void EventSlotEnabledBlinking(PowerUpManager.EPowerupType eType, bool bVisible)
+	void EvSlotEnabledBlinking(PowerUpManager.EPowerupType eType, bool bVisible)
 	{
 		RemoveType(eType);
 		if(m_eCurrentType == eType)
