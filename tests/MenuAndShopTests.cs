@@ -4,7 +4,7 @@ using SecurePrefs = TemplateValsanix.PlayerPrefsWrapper.SecurePrefs;
 using UnityEngine;
 using Xunit;
 
-// Jobs 8 to 12: objectives, the pause menu, the shop, the power-ups, the shotgun twin.
+// Objectives, the pause menu, the shop, the power-ups, the shotgun twin.
 public class MenuAndShopTests
 {
 	// the shop's item of that name, scrolled into view (drags up the page) and tapped

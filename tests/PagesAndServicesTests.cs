@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Xunit;
 using static TemplateValsanix.PlayerPrefsWrapper;
 
-// Jobs 13 to 22: the pages of the main menu, language, sound, the outside services, saved data, secrets.
+// The pages of the main menu, language, sound, the outside services, saved data, secrets.
 public class PagesAndServicesTests
 {
 	static string Text(string strName) { return Game.Find(strName).GetComponent<TextMesh>().text; }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 to 3: the start, a round, a shot.
+// The start, a round, a shot.
 public class PlayTests
 {
 	[Fact]

@@ -5,7 +5,7 @@ using SecurePrefs = TemplateValsanix.PlayerPrefsWrapper.SecurePrefs;
 using UnityEngine;
 using Xunit;
 
-// Jobs 4 to 7: coins, fury, pumpkids, the summary (and the helpers MenuAndShopTests uses too).
+// Coins, fury, pumpkids, the summary (and the helpers MenuAndShopTests uses too).
 public class RoundTests
 {
 	// a bird of that pool sent flying, as TheGame.SpawnBird does (one more when the waves use them all)
