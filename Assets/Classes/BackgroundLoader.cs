@@ -16,14 +16,14 @@ public class BackgroundLoader : MonoBehaviour
         UpdateBgrnd(m_nCurrentBgrIndex);
 
         TheGame.EventObjectiveAchieved += EvObjectiveAchieved;
-        GameMenu.EventBtnExitObjectivePressed += EventBtnExitObjectivePressed;
+        GameMenu.EventBtnExitObjectivePressed += EvBtnExitObjectivePressed;
         GameMenu.EventBtnPlayPressed += EvUpdateBackground;
     }
 
     void OnDestroy()
     {
         TheGame.EventObjectiveAchieved -= EvObjectiveAchieved;
-        GameMenu.EventBtnExitObjectivePressed -= EventBtnExitObjectivePressed;
+        GameMenu.EventBtnExitObjectivePressed -= EvBtnExitObjectivePressed;
         GameMenu.EventBtnPlayPressed -= EvUpdateBackground;
     }
 
@@ -42,7 +42,7 @@ public class BackgroundLoader : MonoBehaviour
         }
     }
 
-    void EventBtnExitObjectivePressed()
+    void EvBtnExitObjectivePressed()
     {
         if (PlayerPrefs.GetInt("BgrndUpdate", 0) == 1)
         {
@@ -109,10 +109,10 @@ public class BackgroundLoader : MonoBehaviour
 
     void LoadBackground(int nIndex)
     {
-        Material coShardMaterial = _ResourceData[nIndex]._Renderer.material; // returns new cloned instance of materia, so textures COULD have been unloaded
-        Texture coTexture = coShardMaterial.mainTexture;
+        Material coMaterial = _ResourceData[nIndex]._Renderer.material; // returns new cloned instance of materia, so textures COULD have been unloaded
+        Texture coTexture = coMaterial.mainTexture;
 
-        if ((bool)(coTexture))
+        if (coTexture)
         {
             if (coTexture.name != _ResourceData[nIndex]._TexturePath)
             {
@@ -136,7 +136,7 @@ public class BackgroundLoader : MonoBehaviour
     {
         Texture coTexture = _ResourceData[nIndex]._Renderer.material.mainTexture;
 
-        if ((bool)(coTexture))
+        if (coTexture)
         {
             _ResourceData[nIndex]._Renderer.materials[0].mainTexture = null;
             _ResourceData[nIndex]._Renderer.materials[1].mainTexture = null;
@@ -168,7 +168,7 @@ public class BackgroundLoader : MonoBehaviour
         {
             Texture coTexture = _ResourceData[i]._Renderer.sharedMaterial.mainTexture;
 
-            if ((bool)(coTexture))
+            if (coTexture)
             {
                 _ResourceData[i]._Renderer.sharedMaterials[0].mainTexture = null;
                 _ResourceData[i]._Renderer.sharedMaterials[1].mainTexture = null;

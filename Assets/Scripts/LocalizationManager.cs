@@ -263,7 +263,6 @@ public class LocalizationManager : MonoBehaviour
 	
 	public string 		GetTextID( string strText, int nIDColum, int nLanguageCoumn )
 	{
-		string	strReturn = string.Empty;
 		for ( int i = 0; i < _Text.Length; i++ )
 		{
 			if ( _Text[ i ]._Columns[ nLanguageCoumn ] == strText )

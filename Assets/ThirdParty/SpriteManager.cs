@@ -125,8 +125,7 @@ public class SpriteManager : MonoBehaviour
 	{
 		for (int i = 0; i != sprajty.Length; i++)
 		{
-			Sprite sprite = sprajty[i];
-			sprite.Init();
+			sprajty[i].Init();
 		}
 		Vector2 uvDimensions = new Vector2(1f, 1f);
 		baseVertices = new Vector3[4];
@@ -190,7 +189,7 @@ public class SpriteManager : MonoBehaviour
 		Vector3[] verts = new Vector3[nQuads * 4];
 		Vector3[] vNormals = new Vector3[nQuads * 4];
 		Color[] cordinatd_color = new Color[nQuads * 4];
-		Vector2[] vUps = new Vector2[nQuads * 4];
+		Vector2[] vUVs = new Vector2[nQuads * 4];
 		int[] triangles = new int[nQuads * 6];
 		Quaternion vRotation = default(Quaternion);
 		vRotation = new Quaternion();
@@ -205,7 +204,7 @@ public class SpriteManager : MonoBehaviour
 			{
 				verts[vertexCount] = vRotation * baseVertices[i] * sprite_data.m_fSize + sprite_data.m_vPos;
 				cordinatd_color[vertexCount] = new Color(1f, 1f, 1f, sprite_data.m_fBlend);
-				vUps[vertexCount] = sprite.GetUV(i, sprite_data.m_bFlip);
+				vUVs[vertexCount] = sprite.GetUV(i, sprite_data.m_bFlip);
 				vNormals[vertexCount] = -Vector3.forward;
 				vertexCount++;
 			}
@@ -220,7 +219,7 @@ public class SpriteManager : MonoBehaviour
 		mesh.Clear();
 		mesh.vertices = verts;
 		mesh.normals = vNormals;
-		mesh.uv = vUps;
+		mesh.uv = vUVs;
 		mesh.colors = cordinatd_color;
 		mesh.triangles = triangles;
 		mesh.RecalculateBounds();

@@ -46,7 +46,7 @@ public class TGameCenterWrapper : TSingleton<TGameCenterWrapper>
 			PlayerPrefsWrapper.SetString("FTB_" + strCategory + _Id + "_AvatarPath", _AvatarPath);
 			PlayerPrefsWrapper.SetString("FTB_" + strCategory + _Id + "_Category", _Category);
 			PlayerPrefsWrapper.SetInt("FTB_" + strCategory + _Id + "_Value", (int)_Value);
-			PlayerPrefsWrapper.SetInt("FTB_" + strCategory + _Id + "_Rank", (int)_Rank);
+			PlayerPrefsWrapper.SetInt("FTB_" + strCategory + _Id + "_Rank", _Rank);
 		}
 
 		public void Load(int nIndex, string strCategory)
@@ -412,11 +412,11 @@ public class TGameCenterWrapper : TSingleton<TGameCenterWrapper>
 
 	private void SaveCashedLeaderboards()
 	{
-		int nNumFriendsToBeat = m_vCashedLeaderboards.Count;
+		int nNumCashedLeaderboards = m_vCashedLeaderboards.Count;
 
-		if (nNumFriendsToBeat > 0)
+		if (nNumCashedLeaderboards > 0)
 		{
-			PlayerPrefsWrapper.SetIntSecure("NumCashedLeaderboard", nNumFriendsToBeat);
+			PlayerPrefsWrapper.SetIntSecure("NumCashedLeaderboard", nNumCashedLeaderboards);
 			int nIndex = 0;
 
 			using (Dictionary<string, long>.Enumerator coEnum = m_vCashedLeaderboards.GetEnumerator())
@@ -433,15 +433,15 @@ public class TGameCenterWrapper : TSingleton<TGameCenterWrapper>
 
 	private void LoadSavedLeaderboards()
 	{
-		int nNumFriendToBeat = PlayerPrefsWrapper.GetIntSecure("NumCashedLeaderboard", 0);
+		int nNumCashedLeaderboards = PlayerPrefsWrapper.GetIntSecure("NumCashedLeaderboard", 0);
 
-		string strFtbId = string.Empty;
-		for (int i = 0; i < nNumFriendToBeat; i++)
+		string strLeaderboardName = string.Empty;
+		for (int i = 0; i < nNumCashedLeaderboards; i++)
 		{
-			strFtbId = PlayerPrefsWrapper.GetStringSecure("Leaderboard_id" + i, string.Empty);
+			strLeaderboardName = PlayerPrefsWrapper.GetStringSecure("Leaderboard_id" + i, string.Empty);
 
-			if (strFtbId != string.Empty)
-			{ CacheScore(PlayerPrefsWrapper.GetIntSecure("Leaderboard_val" + i, 0), strFtbId);}
+			if (strLeaderboardName != string.Empty)
+			{ CacheScore(PlayerPrefsWrapper.GetIntSecure("Leaderboard_val" + i, 0), strLeaderboardName);}
 		}
 
 		PlayerPrefsWrapper.SetIntSecure("NumCashedLeaderboard", 0);

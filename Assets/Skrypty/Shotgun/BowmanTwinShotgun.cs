@@ -203,7 +203,7 @@ public class BowmanTwinShotgun : MonoBehaviour
 				{
 						FindTarget();
 
-						if( (bool)m_COBirdTarget )
+						if( m_COBirdTarget )
 						{
 								m_vArrowDir = (m_COTransform.position - m_COBirdTarget.Position).normalized;
 
@@ -273,7 +273,7 @@ public class BowmanTwinShotgun : MonoBehaviour
 
 		void Shoot()
 		{
-				if( (bool)m_COBirdTarget )
+				if( m_COBirdTarget )
 				{
 						audio.Play();
 
@@ -293,7 +293,7 @@ public class BowmanTwinShotgun : MonoBehaviour
 		
 		void FindTarget()
 		{
-				if( !(bool)m_COBirdTarget || m_COBirdTarget.IsKilled || !m_COBirdTarget.IsVisible )
+				if( !m_COBirdTarget || m_COBirdTarget.IsKilled || !m_COBirdTarget.IsVisible )
 				{
 						m_COBirdTarget = null;
 
