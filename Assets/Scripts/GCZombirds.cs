@@ -127,14 +127,14 @@ public class GCZombirds : MonoBehaviour
 	private void LoadSavedLeaderboards()
 	{
 		int nCachedLeaderboardNum	= SecurePrefs.GetInt( "NumCashedLeaderboard", 0);		
-		string strBuff = string.Empty;
+		string strLeaderboardName = string.Empty;
 		
 		for ( int i = 0; i < nCachedLeaderboardNum; i++ )
 		{
-			strBuff = SecurePrefs.GetString("Leaderboard" + i, string.Empty);
-			if ( strBuff != string.Empty )
+			strLeaderboardName = SecurePrefs.GetString("Leaderboard" + i, string.Empty);
+			if ( strLeaderboardName != string.Empty )
 			{
-				CacheScore( SecurePrefs.GetInt("Leaderboard" + i, 0), strBuff );
+				CacheScore( SecurePrefs.GetInt("Leaderboard" + i, 0), strLeaderboardName );
 			}
 		}
 		

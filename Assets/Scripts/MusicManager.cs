@@ -91,7 +91,7 @@ public class MusicManager : MonoBehaviour
 		GameMenu.EventBtnMainMenuPressed += EvBtnMainMenuPressed;
 		GameMenu.EventBtnExitSummaryPressed += EvBtnMainMenuPressed;
 		GameMenu.EventBtnExitObjectivePressed += EvBtnExitObjectivePressed;
-		GameMenu.EventBtnSwitchSoundPressed += EventBtnSwitchSoundPressed;
+		GameMenu.EventBtnSwitchSoundPressed += EvBtnSwitchSoundPressed;
 		GameMenu.EventBtnNewGamePressed += EvBtnNewGamePressed;
 		GameMenu.EventBtnPausePressed += EvBtnPausePressed;
 		GameMenu.EventBtnResumePressed += EvBtnResumePressed;
@@ -105,7 +105,7 @@ public class MusicManager : MonoBehaviour
 		GameMenu.EventBtnMainMenuPressed -= EvBtnMainMenuPressed;
 		GameMenu.EventBtnExitSummaryPressed -= EvBtnMainMenuPressed;
 		GameMenu.EventBtnExitObjectivePressed -= EvBtnExitObjectivePressed;
-		GameMenu.EventBtnSwitchSoundPressed -= EventBtnSwitchSoundPressed;
+		GameMenu.EventBtnSwitchSoundPressed -= EvBtnSwitchSoundPressed;
 		GameMenu.EventBtnNewGamePressed -= EvBtnNewGamePressed;
 		GameMenu.EventBtnPausePressed -= EvBtnPausePressed;
 		GameMenu.EventBtnResumePressed -= EvBtnResumePressed;
@@ -365,7 +365,7 @@ public class MusicManager : MonoBehaviour
 		}
 	}
 
-	void EventBtnSwitchSoundPressed()
+	void EvBtnSwitchSoundPressed()
 	{
 		switch (m_eMusicState)
 		{

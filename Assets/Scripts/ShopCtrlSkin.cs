@@ -16,13 +16,13 @@ public class ShopCtrlSkin : ShopCtrl {
 	protected override void OnEnable()
 	{
 		base.OnEnable ();
-		EventShopCtrlSkinPressed += EventSkinSelected;
+		EventShopCtrlSkinPressed += EvSkinSelected;
 	}
 
 	protected override void OnDisable()
 	{
 		base.OnDisable ();
-		EventShopCtrlSkinPressed -= EventSkinSelected;
+		EventShopCtrlSkinPressed -= EvSkinSelected;
 	}
 	
 	public override void UpdateCtrl ( ShopItem _prefab)
@@ -137,7 +137,7 @@ public class ShopCtrlSkin : ShopCtrl {
 		}
 	}
 	
-	private void EventSkinSelected( string prefabName)
+	private void EvSkinSelected( string prefabName)
 	{
 		if (prefabName != prefab.NazwaZmiennej)
 		{

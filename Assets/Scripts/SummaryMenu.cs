@@ -714,12 +714,12 @@ CollectedCoins
  > 
 SaveGame
 .
-HighScoreAccuracy
+HighScoreCoins
  ){
 				
 SaveGame
 .
-HighScoreAccuracy
+HighScoreCoins
 = 
 TheGame
 .

@@ -185,7 +185,7 @@ public class Bowman : MonoBehaviour
 				Vector3			start_pos	 = m_COTransform.position + ( Vector3.forward );
 				Vector3			velocity	 = -_Strzalka.ArrowDir * fSpeed;
 
-				float a = -( nNumArrows - 1 ) * 0.5f * _ArrowsAngle;
+				float fArrowAngle = -( nNumArrows - 1 ) * 0.5f * _ArrowsAngle;
 
 				for( int i = 0; i < nNumArrows; i++ )
 				{
@@ -195,9 +195,9 @@ public class Bowman : MonoBehaviour
 
 						go.SetActive( true );
 
-						go.rigidbody.velocity = Quaternion.Euler( 0.0f, 0.0f, a ) * velocity;
+						go.rigidbody.velocity = Quaternion.Euler( 0.0f, 0.0f, fArrowAngle ) * velocity;
 
-						a += _ArrowsAngle;
+						fArrowAngle += _ArrowsAngle;
 				}
 
 				m_fReloadTimer = _TimeReload / Shop.singleton.getEnergy();

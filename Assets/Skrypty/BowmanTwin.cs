@@ -319,7 +319,7 @@ public class BowmanTwin : MonoBehaviour
 				Vector3			start_pos	 = m_COTransform.position + ( Vector3.forward );			
 				Vector3			velocity	 = -m_vArrowDir * m_fArrowSpeed;
 				
-				float a = -( nNumArrows -1 ) * fAngle * 0.5f;
+				float fArrowAngle = -( nNumArrows -1 ) * fAngle * 0.5f;
 
 				for( int i = 0; i < nNumArrows; i++ )
 				{					
@@ -329,11 +329,11 @@ public class BowmanTwin : MonoBehaviour
 						
 						go.SetActive( true );
 						
-						go.rigidbody.velocity = Quaternion.Euler( 0.0f, 0.0f, a ) * velocity;
+						go.rigidbody.velocity = Quaternion.Euler( 0.0f, 0.0f, fArrowAngle ) * velocity;
 
 						go.GetComponent< Arrow >().ArrowFromBowman = false;
 
-						a += fAngle;
+						fArrowAngle += fAngle;
 				}
 
 				if( EventShotArrows != null )

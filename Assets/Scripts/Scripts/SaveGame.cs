@@ -97,7 +97,7 @@ public class SaveGame : MonoBehaviour {
 		}
 	}
 
-	public static int HighScoreAccuracy
+	public static int HighScoreCoins
 	{
 		get
 		{
